@@ -41,6 +41,8 @@ namespace Selnevel.VeinApp.FuncUnit.PhotoLayoutPrint.Main
             ComboDatePositon.SelectedIndex = (int)this.ManagedData.Position;
             ComboDateSize.SelectedIndex = (int)this.ManagedData.FontSize;
             DateColor.Color = this.ManagedData.FontColor;
+            AllDateVisible.IsChecked = this.ManagedData.AllVisible;
+            CheckDate.IsChecked = this.ManagedData.IsDateVisible;
 
             // The tags are read back on OK, so they must stay set on every item of each combo box.
             Large.Tag = DateFontSize.Large;
