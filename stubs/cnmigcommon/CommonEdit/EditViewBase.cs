@@ -89,6 +89,7 @@ namespace Selnevel.VeinApp.FuncUnit.CommonEdit
             panel.Children.Add(this.summary);
             panel.Children.Add(this.thumbnails);
             this.Content = panel;
+            this.DataManager.PageManager.RedrawPageThumbnail();
             this.thumbnails.ItemsSource = this.DataManager.PageManager.DocumentView.Thumbnails;
             this.DataManager.ViewUpdateRequested += (sender, e) => this.Refresh();
             this.Refresh();
