@@ -301,7 +301,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                     {
                         WebBrowserViewDictionary = new Dictionary<AddOnViewType, object>();
                         WebBrowserViewDictionary.Add(AddOnViewType.Menu, new WebBrowserFileMenuViewModel());
-                        WebBrowserViewDictionary.Add(AddOnViewType.View, null);
+                        WebBrowserViewDictionary.Add(AddOnViewType.MainView, null);
                     }
 
                     if (!PremiumMaterialDataModel.IsShowWebBrowser)
@@ -310,7 +310,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                         // The web view model is dropped when the browser may not be shown, so the
                         // next allowed display builds a fresh instance with the current URL.
                         WebBrowserViewModel = null;
-                        WebBrowserViewDictionary[AddOnViewType.View] = new BlankViewViewModel();
+                        WebBrowserViewDictionary[AddOnViewType.MainView] = new BlankViewViewModel();
                     }
                     else
                     {
@@ -321,7 +321,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                             // reach an existing instance through ExecuteCommandLine.
                             WebBrowserViewModel.Url = WebBrowserUrl;
                         }
-                        WebBrowserViewDictionary[AddOnViewType.View] = WebBrowserViewModel;
+                        WebBrowserViewDictionary[AddOnViewType.MainView] = WebBrowserViewModel;
                     }
                     viewDictionary = WebBrowserViewDictionary;
                     break;
@@ -340,7 +340,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                         
                         DownloadedBrowserViewDictionary = new Dictionary<AddOnViewType, object>();
                         DownloadedBrowserViewDictionary.Add(AddOnViewType.Menu, downloadedBrowserFileMenuViewModel);
-                        DownloadedBrowserViewDictionary.Add(AddOnViewType.View, DownloadedBrowserViewModel);
+                        DownloadedBrowserViewDictionary.Add(AddOnViewType.MainView, DownloadedBrowserViewModel);
                     }
                     viewDictionary = DownloadedBrowserViewDictionary;
                     break;

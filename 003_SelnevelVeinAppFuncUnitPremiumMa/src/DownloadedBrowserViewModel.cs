@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Xml.Serialization;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.DataModel;
+using Selnevel.VeinApp.Common.Utilities;
 using Selnevel.VeinApp.CommonCustomControl.ViewModel;
 using Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main.Properties;
 

@@ -68,7 +68,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 //
                 // キャンセル時
                 // 
-                if (VAResultCode.GetResult(this.ResultCode) == VAResultCode.Result.UserCancel)
+                if (VAResultCode.GetResult(this.ResultCode) == VAResultCode.Result.OperationCanceled)
                 {
                     return false;
                 }
@@ -109,9 +109,9 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                     return;
                 }
                 this.HttpWrapper.HttpCancelDownload();
-                // The result is set to UserCancel under the lock, so Execute sees it once the
+                // The result is set to OperationCanceled under the lock, so Execute sees it once the
                 // download returns.
-                this.ResultCode = VAResultCode.Error(VAResultCode.Module.VeinAppAddOns, VAResultCode.Result.UserCancel);
+                this.ResultCode = VAResultCode.Error(VAResultCode.Module.VeinAppAddOns, VAResultCode.Result.OperationCanceled);
             }
         }
     }

@@ -645,7 +645,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
         {
             using (CommandProcesser commandProcesser = new CommandProcesser())
             {
-                var tmpResultCode = VAResultCode.Success(VAResultCode.Module.Common, VAResultCode.Result.Success);
+                var tmpResultCode = VAResultCode.Success(VAResultCode.Module.COMMON, VAResultCode.Result.Success);
 
                 // Published before the cancel check below. A Cancel that comes after this point
                 // reaches the running command, and one that came before is caught by the
@@ -654,7 +654,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
 
                 if (IsCanceled)
                 {
-                    tmpResultCode = VAResultCode.Error(VAResultCode.Module.Common, VAResultCode.Result.OperationCanceled);
+                    tmpResultCode = VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.OperationCanceled);
                 }
                 else
                 {
@@ -667,7 +667,10 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
 
                     if (httpDownloadCommand.ResultMemoryStream == null)
                     {
-                        tmpResultCode = VAResultCode.Error(VAResultCode.Module.Common, VAResultCode.Result.Failure);
+                        // A cancelled download has no stream either; it is reported as cancelled.
+                        tmpResultCode = (VAResultCode.GetResult(httpDownloadCommand.ResultCode) == VAResultCode.Result.OperationCanceled) || IsCanceled
+                            ? VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.OperationCanceled)
+                            : VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.Failure);
                     }
                     else
                     {
@@ -680,7 +683,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                             if ((VAResultCode.GetResult(httpDownloadCommand.ResultCode) == VAResultCode.Result.OperationCanceled)
                                 || IsCanceled)
                             {
-                                tmpResultCode = VAResultCode.Error(VAResultCode.Module.Common, VAResultCode.Result.OperationCanceled);
+                                tmpResultCode = VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.OperationCanceled);
                             }
                             else if (!VAResultCode.IsSuccess(httpDownloadCommand.ResultCode))
                             {
@@ -695,7 +698,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                                 if ((VAResultCode.GetResult(unzipCommand.ResultCode) == VAResultCode.Result.OperationCanceled)
                                     || IsCanceled)
                                 {
-                                    tmpResultCode = VAResultCode.Error(VAResultCode.Module.Common, VAResultCode.Result.OperationCanceled);
+                                    tmpResultCode = VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.OperationCanceled);
                                 }
                                 else if (!VAResultCode.IsSuccess(unzipCommand.ResultCode))
                                 {

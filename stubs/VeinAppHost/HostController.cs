@@ -1,41 +1,120 @@
 // Stand-in for the host program's base-unit controller: answers the requests of an add-on.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Selnevel.VeinApp.Common.AddOn;
+using Selnevel.VeinApp.Common.CommonClasses;
+using Selnevel.VeinApp.Common.DataModel;
 using Selnevel.VeinApp.Common.Defines;
+using Selnevel.VeinApp.Common.Interface;
 
 namespace Selnevel.VeinApp.Host
 {
+    /// <summary>
+    /// A node of the navigation tree.
+    /// </summary>
+    public class TreeItem : ITreeItemInfo
+    {
+        /// <summary>
+        /// The add-on.
+        /// </summary>
+        public string FunctionId { get; set; }
+
+        /// <summary>
+        /// The view.
+        /// </summary>
+        public string ItemId { get; set; }
+    }
+
     /// <summary>
     /// Answers the requests that the add-ons send to the host.
     /// </summary>
     public class HostController : IBaseUnitController
     {
         /// <summary>
-        /// The photos chosen on the command line.
+        /// The host window.
         /// </summary>
-        private readonly IList<string> selectedImages;
+        private readonly HostWindow window;
 
         /// <summary>
-        /// Creates the controller.
+        /// The add-on.
         /// </summary>
-        public HostController(IList<string> selectedImages)
+        private readonly AddOn addOn;
+
+        /// <summary>
+        /// The command-line arguments after the unit and view; the photos of an edit unit.
+        /// </summary>
+        private readonly IList<string> arguments;
+
+        /// <summary>
+        /// Creates the controller of a window.
+        /// </summary>
+        public HostController(HostWindow window, AddOn addOn, IList<string> arguments)
         {
-            this.selectedImages = selectedImages;
+            this.window = window;
+            this.addOn = addOn;
+            this.arguments = arguments;
         }
+
+        /// <summary>
+        /// The host's shared data model.
+        /// </summary>
+        public ApplicationCurrentDataModel DataModel { get; } = new ApplicationCurrentDataModel();
 
         /// <summary>
         /// Carries out a request.
         /// </summary>
         public uint RequestProcess(RequestParam param)
         {
+            object input = param.InParams == null || param.InParams.Count == 0 ? null : param.InParams[0].Item2;
             switch (param.ActionName)
             {
                 case "GetSelectedImages":
-                    param.OutParam = this.selectedImages;
-                    return VAResultCode.Success(VAResultCode.Module.COMMON);
+                    param.OutParam = this.arguments.Where(arg => !arg.StartsWith("-", StringComparison.Ordinal)).ToList();
+                    break;
+                case "GetCurrentDataModel":
+                    param.OutParam = this.DataModel;
+                    break;
+                case "GetTreeRootItems":
+                    param.OutParam = this.addOn.ViewNames.Select(view => (ITreeItemInfo)new TreeItem { FunctionId = this.addOn.Name, ItemId = view }).ToList();
+                    break;
+                case "DisplayView":
+                    param.OutParam = this.window.ShowView((string)param.InParams[1].Item2) ? Success() : Error();
+                    break;
+                case "SetDisplayMode":
+                    break;
+                case "ShowGrayLightDarkTextInterruptPanel":
+                case "HideInterruptPanel":
+                    this.window.ShowInterruptPanel(param.ActionName != "HideInterruptPanel");
+                    break;
+                case "ShowDialog":
+                    param.OutParam = ((DialogViewModel)input).ShowDialog(this.window);
+                    break;
+                case "CreateProject":
+                case "DeleteProjects":
+                    // The add-on named by TargetName is not loaded here: it has no projects.
+                    param.OutParam = Success();
+                    break;
                 default:
-                    return VAResultCode.Error(VAResultCode.Module.COMMON, VAResultCode.Result.UnknownError);
+                    return Error();
             }
+            return Success();
+        }
+
+        /// <summary>
+        /// A success code.
+        /// </summary>
+        private static uint Success()
+        {
+            return VAResultCode.Success(VAResultCode.Module.BaseUnit);
+        }
+
+        /// <summary>
+        /// An error code.
+        /// </summary>
+        private static uint Error()
+        {
+            return VAResultCode.Error(VAResultCode.Module.BaseUnit, VAResultCode.Result.Failure);
         }
     }
 }

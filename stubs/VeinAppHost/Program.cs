@@ -5,8 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
+using Selnevel.VeinApp.Common.AddOn;
 using Selnevel.VeinApp.Common.AddOn.Defines;
+using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.Defines;
 
 namespace Selnevel.VeinApp.Host
@@ -17,34 +18,54 @@ namespace Selnevel.VeinApp.Host
     public delegate uint CreateViewHandler(Window owner, string viewName, out Dictionary<AddOnViewType, object> viewDictionary);
 
     /// <summary>
-    /// The entry points of an add-on main class.
+    /// The entry points of an add-on main class; the view changes are optional.
     /// </summary>
     public class AddOn
     {
         /// <summary>
-        /// Keeps the entry points.
+        /// The add-on's name, as the tree and the requests name it.
         /// </summary>
-        public AddOn(Func<Common.AddOn.IBaseUnitController, uint> initialize, CreateViewHandler createView, Func<uint> uninitialize)
-        {
-            this.Initialize = initialize;
-            this.CreateView = createView;
-            this.Uninitialize = uninitialize;
-        }
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The views of the add-on, as tree nodes.
+        /// </summary>
+        public string[] ViewNames { get; set; }
 
         /// <summary>
         /// Initialize(IBaseUnitController).
         /// </summary>
-        public Func<Common.AddOn.IBaseUnitController, uint> Initialize { get; private set; }
+        public Func<IBaseUnitController, uint> Initialize { get; set; }
 
         /// <summary>
         /// CreateView(owner, viewName, out views).
         /// </summary>
-        public CreateViewHandler CreateView { get; private set; }
+        public CreateViewHandler CreateView { get; set; }
 
         /// <summary>
         /// Uninitialize().
         /// </summary>
-        public Func<uint> Uninitialize { get; private set; }
+        public Func<uint> Uninitialize { get; set; }
+
+        /// <summary>
+        /// PreProcess(previousAddOn, previousView, view), or null.
+        /// </summary>
+        public Func<string, string, string, uint> PreProcess { get; set; }
+
+        /// <summary>
+        /// Enter(previousAddOn, previousView, view), or null.
+        /// </summary>
+        public Func<string, string, string, uint> Enter { get; set; }
+
+        /// <summary>
+        /// Leave(view, nextAddOn, nextView), or null.
+        /// </summary>
+        public Func<string, string, string, uint> Leave { get; set; }
+
+        /// <summary>
+        /// Runs the command line, or null.
+        /// </summary>
+        public Func<CommandAnalyzer, uint> ExecuteCommandLine { get; set; }
     }
 
     /// <summary>
@@ -58,67 +79,72 @@ namespace Selnevel.VeinApp.Host
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length == 0)
+            AddOn addOn = args.Length == 0 ? null : CreateAddOn(args[0]);
+            if (addOn == null)
             {
-                Console.Error.WriteLine("usage: VeinAppHost PhotoLayoutPrint|StickerPrint [photo...]");
+                Console.Error.WriteLine("usage: VeinAppHost PhotoLayoutPrint|StickerPrint [photo ...]");
+                Console.Error.WriteLine("       VeinAppHost PremiumMaterial [MaterialBrowserView|MaterialManagerView] [-f option -d file]");
                 return 2;
             }
-            Application application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
-            HostController controller = new HostController(args.Skip(1).ToList());
-            AddOn addOn;
-            string viewName = args[0];
-            switch (args[0])
-            {
-                case "PhotoLayoutPrint":
-                    FuncUnit.PhotoLayoutPrint.Main.AddOnMain photoLayout = new FuncUnit.PhotoLayoutPrint.Main.AddOnMain();
-                    addOn = new AddOn(photoLayout.Initialize, photoLayout.CreateView, photoLayout.Uninitialize);
-                    break;
-                case "StickerPrint":
-                    FuncUnit.StickerPrint.Main.AddOnMain sticker = new FuncUnit.StickerPrint.Main.AddOnMain();
-                    addOn = new AddOn(sticker.Initialize, sticker.CreateView, sticker.Uninitialize);
-                    break;
-                default:
-                    Console.Error.WriteLine("unknown unit: " + args[0]);
-                    return 2;
-            }
+            List<string> rest = args.Skip(1).ToList();
+            string viewName = addOn.ViewNames.Contains(rest.FirstOrDefault()) ? rest[0] : addOn.ViewNames[0];
+            rest.Remove(viewName);
 
-            Window window = new Window { Title = "VeinAppHost - " + args[0], Width = 1024, Height = 720 };
+            Application application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
+            HostWindow window = new HostWindow(addOn, rest);
             application.MainWindow = window;
-            uint result = addOn.Initialize(controller);
+            uint result = addOn.Initialize(window.Controller);
             if (!VAResultCode.IsSuccess(result))
             {
                 Console.Error.WriteLine("Initialize failed: 0x" + result.ToString("X8"));
                 return 1;
             }
-            Dictionary<AddOnViewType, object> views;
-            result = addOn.CreateView(window, viewName, out views);
-            if (!VAResultCode.IsSuccess(result))
-            {
-                Console.Error.WriteLine("CreateView failed: 0x" + result.ToString("X8"));
-                addOn.Uninitialize();
-                return 1;
-            }
-            window.Content = Layout(views);
             window.Closed += (sender, e) => addOn.Uninitialize();
+            EventHandler start = null;
+            start = (sender, e) =>
+            {
+                // Views are created once the window is on screen, so add-on dialogs have an owner.
+                window.ContentRendered -= start;
+                window.ShowView(viewName);
+                if (addOn.ExecuteCommandLine != null && rest.Contains("-f"))
+                {
+                    addOn.ExecuteCommandLine(new CommandAnalyzer(rest));
+                }
+            };
+            window.ContentRendered += start;
             return application.Run(window);
         }
 
         /// <summary>
-        /// Places the views: menus on top, the main view in the middle, the others below.
+        /// Creates the add-on main class of a unit.
         /// </summary>
-        private static UIElement Layout(Dictionary<AddOnViewType, object> views)
+        private static AddOn CreateAddOn(string unit)
         {
-            DockPanel panel = new DockPanel();
-            foreach (KeyValuePair<AddOnViewType, object> view in views.OrderBy(pair => pair.Key == AddOnViewType.MainView))
+            switch (unit)
             {
-                ContentControl control = new ContentControl { Content = view.Value };
-                if (view.Key != AddOnViewType.MainView)
-                {
-                    DockPanel.SetDock(control, view.Key == AddOnViewType.Menu || view.Key == AddOnViewType.FileMenu ? Dock.Top : Dock.Bottom);
-                }
-                panel.Children.Add(control);
+                case "PhotoLayoutPrint":
+                    FuncUnit.PhotoLayoutPrint.Main.AddOnMain photoLayout = new FuncUnit.PhotoLayoutPrint.Main.AddOnMain();
+                    return new AddOn { Name = unit, ViewNames = new[] { unit }, Initialize = photoLayout.Initialize, CreateView = photoLayout.CreateView, Uninitialize = photoLayout.Uninitialize };
+                case "StickerPrint":
+                    FuncUnit.StickerPrint.Main.AddOnMain sticker = new FuncUnit.StickerPrint.Main.AddOnMain();
+                    return new AddOn { Name = unit, ViewNames = new[] { unit }, Initialize = sticker.Initialize, CreateView = sticker.CreateView, Uninitialize = sticker.Uninitialize };
+                case "PremiumMaterial":
+                    FuncUnit.PremiumMaterial.Main.AddOnMain premium = new FuncUnit.PremiumMaterial.Main.AddOnMain();
+                    return new AddOn
+                    {
+                        Name = unit,
+                        ViewNames = new[] { "MaterialBrowserView", "MaterialManagerView" },
+                        Initialize = premium.Initialize,
+                        CreateView = premium.CreateView,
+                        Uninitialize = premium.Uninitialize,
+                        PreProcess = premium.PreProcess,
+                        Enter = premium.Enter,
+                        Leave = premium.Leave,
+                        ExecuteCommandLine = premium.ExecuteCommandLine,
+                    };
+                default:
+                    return null;
             }
-            return panel;
         }
     }
 }

@@ -29,10 +29,10 @@ namespace Selnevel.VeinApp.Helper.ComPlusMethod
     }
 }
 
-namespace Selnevel.VeinApp.Common.VAControls
+namespace Selnevel.VeinApp.Common.Stores
 {
     /// <summary>
-    /// Marks the host's control namespace.
+    /// Marks the host's store namespace.
     /// </summary>
     internal static class NamespaceMarker
     {

@@ -13,6 +13,10 @@ namespace Selnevel.VeinApp.Common.Defines
         {
             COMMON,
             AddOn,
+            BaseUnit,
+            FuncUnit,
+            ImageViewUnit,
+            VeinAppAddOns,
         }
 
         /// <summary>
@@ -21,7 +25,16 @@ namespace Selnevel.VeinApp.Common.Defines
         public enum Result
         {
             Success,
+            NormalEnd,
+            NoComplete,
             UnknownError,
+            Failure,
+            DoNotInit,
+            DoTwiceInit,
+            FailedInit,
+            PrmError,
+            CommunicationError,
+            OperationCanceled,
         }
 
         /// <summary>

@@ -38,6 +38,22 @@ namespace Selnevel.VeinApp.Helper.SurveyWrapper
         }
 
         /// <summary>
+        /// Counter item: premium material view shown.
+        /// </summary>
+        public string ItemNameLaunchCpp
+        {
+            get { return "LaunchCpp"; }
+        }
+
+        /// <summary>
+        /// Counter item: premium material downloaded.
+        /// </summary>
+        public string ItemNameDownloadCpp
+        {
+            get { return "DownloadCpp"; }
+        }
+
+        /// <summary>
         /// Starts the survey.
         /// </summary>
         public void Initialize()
