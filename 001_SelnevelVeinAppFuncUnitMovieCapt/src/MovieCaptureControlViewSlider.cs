@@ -21,9 +21,8 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         // The ValueChanged handler is attached before the initial value is set, so the initial
         // zoom is pushed to the owner view too.
         base.ZoomSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(this.ZoomSlider_ValueChanged);
-        // This starts at half the range width, not the midpoint. For example, with a range of 10
-        // to 100 it gives 45, not 55. It only equals the midpoint when Minimum is 0.
-        base.ZoomSlider.Value = (double)(base.ZoomSlider.Maximum - base.ZoomSlider.Minimum) / 2.0;
+        // The slider starts at the midpoint of its range.
+        base.ZoomSlider.Value = base.ZoomSlider.Minimum + (double)(base.ZoomSlider.Maximum - base.ZoomSlider.Minimum) / 2.0;
         // AddHandler on the slider catches the thumb's bubbled DragStarted, so dragging also
         // switches to free zoom.
         ZoomSlider.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.ZoomSlider_DragStarted));

@@ -32,7 +32,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
 
         //SaveOptionDialog.xaml.cs でのみ利用する特殊な依存プロパティ
         public static readonly DependencyProperty SaveAsMovieFileNameIsCheckedProperty =
-            DependencyProperty.Register("SaveAsMovieFileName", typeof(bool), typeof(SaveOptionDialog),
+            DependencyProperty.Register("SaveAsMovieFileNameIsChecked", typeof(bool), typeof(SaveOptionDialog),
                     new PropertyMetadata(SaveAsMovieFileNameCheckBoxChanged));
 
         //MovieFilePath

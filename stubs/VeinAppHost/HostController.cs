@@ -90,6 +90,9 @@ namespace Selnevel.VeinApp.Host
                 case "ShowDialog":
                     param.OutParam = ((DialogViewModel)input).ShowDialog(this.window);
                     break;
+                case "ShowFilePrintDialog":
+                    Printer.PrintFiles((IList<string>)input);
+                    break;
                 case "CreateProject":
                 case "DeleteProjects":
                     // The add-on named by TargetName is not loaded here: it has no projects.

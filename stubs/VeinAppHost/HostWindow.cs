@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using Selnevel.VeinApp.Common.AddOn.Defines;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.Defines;
@@ -58,6 +59,7 @@ namespace Selnevel.VeinApp.Host
             root.Children.Add(slider);
             root.Children.Add(new Grid { Children = { this.viewPanel, this.interruptPanel } });
             this.Content = root;
+            this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Close, (sender, e) => this.Close()));
             this.Controller.DataModel.VATreeViewDataModel.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == "CurrentNode" && this.Controller.DataModel.VATreeViewDataModel.CurrentNode != null)
@@ -71,6 +73,18 @@ namespace Selnevel.VeinApp.Host
         /// Answers the add-on's requests.
         /// </summary>
         public HostController Controller { get; private set; }
+
+        /// <summary>
+        /// Asks the add-on to leave its view; an error keeps the window open.
+        /// </summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            if (this.currentView != null && this.addOn.Leave != null && !VAResultCode.IsSuccess(this.addOn.Leave(this.currentView, null, null)))
+            {
+                e.Cancel = true;
+            }
+        }
 
         /// <summary>
         /// Shows or hides the interrupt panel.

@@ -83,6 +83,7 @@ namespace Selnevel.VeinApp.Host
             if (addOn == null)
             {
                 Console.Error.WriteLine("usage: VeinAppHost PhotoLayoutPrint|StickerPrint [photo ...]");
+                Console.Error.WriteLine("       VeinAppHost MovieCapture <movie>");
                 Console.Error.WriteLine("       VeinAppHost PremiumMaterial [MaterialBrowserView|MaterialManagerView] [-f option -d file]");
                 return 2;
             }
@@ -91,6 +92,7 @@ namespace Selnevel.VeinApp.Host
             rest.Remove(viewName);
 
             Application application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
+            application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/VeinAppHost;component/HostResources.xaml") });
             HostWindow window = new HostWindow(addOn, rest);
             application.MainWindow = window;
             uint result = addOn.Initialize(window.Controller);
@@ -128,6 +130,9 @@ namespace Selnevel.VeinApp.Host
                 case "StickerPrint":
                     FuncUnit.StickerPrint.Main.AddOnMain sticker = new FuncUnit.StickerPrint.Main.AddOnMain();
                     return new AddOn { Name = unit, ViewNames = new[] { unit }, Initialize = sticker.Initialize, CreateView = sticker.CreateView, Uninitialize = sticker.Uninitialize };
+                case "MovieCapture":
+                    FuncUnit.MovieCapture.Main.AddOnMain movie = new FuncUnit.MovieCapture.Main.AddOnMain();
+                    return new AddOn { Name = unit, ViewNames = new[] { unit }, Initialize = movie.Initialize, CreateView = movie.CreateView, Uninitialize = movie.Uninitialize, Leave = movie.Leave };
                 case "PremiumMaterial":
                     FuncUnit.PremiumMaterial.Main.AddOnMain premium = new FuncUnit.PremiumMaterial.Main.AddOnMain();
                     return new AddOn

@@ -38,3 +38,13 @@ namespace Selnevel.VeinApp.Common.Stores
     {
     }
 }
+
+namespace Selnevel.VeinApp.FuncUnit.CommonInput.ModeView
+{
+    /// <summary>
+    /// Marks the host's mode-view namespace.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}

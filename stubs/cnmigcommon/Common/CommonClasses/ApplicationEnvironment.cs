@@ -20,6 +20,22 @@ namespace Selnevel.VeinApp.Common.CommonClasses
         }
 
         /// <summary>
+        /// The program's name.
+        /// </summary>
+        public static string ApplicationName
+        {
+            get { return "VeinApp"; }
+        }
+
+        /// <summary>
+        /// The program's short name, written into files it saves.
+        /// </summary>
+        public static string ShortApplicationName
+        {
+            get { return "VeinApp"; }
+        }
+
+        /// <summary>
         /// Gets a per-user data folder, with optional subfolders; the folder is not created.
         /// </summary>
         public static string GetLocalApplicationDataPath(FolderType type, string[] subFolders)
