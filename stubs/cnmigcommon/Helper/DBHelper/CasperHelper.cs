@@ -191,6 +191,21 @@ namespace Selnevel.VeinApp.Helper.DBHelper
         /// The registered premium items.
         /// </summary>
         public List<PremiumObjectRecord> PremiumObjects { get; set; } = new List<PremiumObjectRecord>();
+
+        /// <summary>
+        /// The photos.
+        /// </summary>
+        public List<FileObject> Files { get; set; } = new List<FileObject>();
+
+        /// <summary>
+        /// The faces.
+        /// </summary>
+        public List<FaceObject> Faces { get; set; } = new List<FaceObject>();
+
+        /// <summary>
+        /// The persons.
+        /// </summary>
+        public List<PersonObject> Persons { get; set; } = new List<PersonObject>();
     }
 
     /// <summary>
