@@ -25,8 +25,6 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Data;
 using Selnevel.VeinApp.FuncUnit.Person.Main.DataModel;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson;
-using Selnevel.VeinApp.FuncUnit.Person.Main.FileMenu;
-using Selnevel.VeinApp.FuncUnit.Person.Main.MainView;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDialog;
 using Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson;
@@ -764,7 +762,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
 
                 case PersonGestures.SortType:
                 case PersonGestures.ContextMenuSortType:
-                    ExecuteSort(SortType.Score);
+                    ExecuteSort(SortType.Extension);
                     break;
 
                 case PersonGestures.SortName:
@@ -834,12 +832,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
 
                 case PersonGestures.GroupSortRegistrationOrder:
                 case PersonGestures.ContextMenuSetGroupSortRegistrationOrder:
-                    ExecuteGroupSort(GroupSortType.RegisteredDate);
+                    ExecuteGroupSort(GroupSortType.RegistrationOrder);
                     break;
 
                 case PersonGestures.GroupSortMuchOrder:
                 case PersonGestures.ContextMenuSetGroupSortMuchOrder:
-                    ExecuteGroupSort(GroupSortType.FaceAuthCount);
+                    ExecuteGroupSort(GroupSortType.MuchOrder);
                     break;
 
                 case PersonGestures.ContextMenuSetGroupSort:
@@ -1577,7 +1575,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             }
 
             // Set icon.
-            ImageSource icon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.LeftMenuNormal);
+            ImageSource icon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.Normal);
             if (subDictionary.ContainsKey("IconImage"))
             {
                 subDictionary["IconImage"] = icon;
@@ -1588,7 +1586,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             }
 
             // Set icon for mouse-over icon.
-            ImageSource mouseOverIcon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.LeftMenuMouseOver);
+            ImageSource mouseOverIcon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.MouseOver);
             if (subDictionary.ContainsKey("IconImageMouseOver"))
             {
                 subDictionary["IconImageMouseOver"] = mouseOverIcon;
@@ -1599,7 +1597,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             }
 
             // Set button down icon.
-            ImageSource buttonDownIcon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.LeftMenuClick);
+            ImageSource buttonDownIcon = CommonEventMethod.CreateTreeNodeIcon(path, CommonEventGlobalMenuIconType.ButtonDown);
             if (subDictionary.ContainsKey("IconImageButtonDown"))
             {
                 subDictionary["IconImageButtonDown"] = buttonDownIcon;

@@ -15,7 +15,6 @@ using Selnevel.VeinApp.Common.Interface;
 using Selnevel.VeinApp.CommonCustomControl.View;
 using Selnevel.VeinApp.CommonCustomControl.ViewModel;
 using Selnevel.VeinApp.FuncUnit.CommonDetailView.ViewModel;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Defines;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Data;
@@ -23,7 +22,6 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson;
 using Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson;
-using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonView;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
@@ -176,7 +174,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             {
                 if (CurrentViewController == null)
                 {
-                    return SortOrder.Ascend;
+                    return SortOrder.Ascending;
                 }
                 return CurrentViewController.PersonSortOrder;
             }
@@ -261,7 +259,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             PersonAddOnMainViewViewModel.OwnerViewController = CurrentViewController;
 
             return VAResultCode.Success(VAResultCode.Module.FuncUnit,
-                VAResultCode.Result.Normal);
+                VAResultCode.Result.NormalEnd);
         }
 
         /// <summary>
@@ -2163,9 +2161,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             // and lets RunWorkerCompleted close the window.
             worker.MessageWindow.ShowDialog();
 
-            // The dialog returns only after the completed handler sets DialogResult, so by now the
-            // worker handler has had its chance to store a bool in worker.Result.
-            return (worker.Result as Nullable<bool>).Value;
+            // A worker that failed before storing its result counts as a failure.
+            return (worker.Result as Nullable<bool>) == true;
         }
 
         /// <summary>
@@ -2557,9 +2554,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             // The person must have a primary face.
             ImageSource iconImage = CommonEventMethod.CreateTreeNodeIcon(person.PrimaryFaceData.FullPath, CommonEventGlobalMenuIconType.Normal);
             param.Add("IconImage", iconImage);
-            ImageSource iconImageMouseOver = CommonEventMethod.CreateTreeNodeIcon(person.PrimaryFaceData.FullPath, CommonEventGlobalMenuIconType.Focus);
+            ImageSource iconImageMouseOver = CommonEventMethod.CreateTreeNodeIcon(person.PrimaryFaceData.FullPath, CommonEventGlobalMenuIconType.MouseOver);
             param.Add("IconImageMouseOver", iconImageMouseOver);
-            ImageSource iconImageButtonDown = CommonEventMethod.CreateTreeNodeIcon(person.PrimaryFaceData.FullPath, CommonEventGlobalMenuIconType.Select);
+            ImageSource iconImageButtonDown = CommonEventMethod.CreateTreeNodeIcon(person.PrimaryFaceData.FullPath, CommonEventGlobalMenuIconType.ButtonDown);
             param.Add("IconImageButtonDown", iconImageButtonDown);
             return param;
         }

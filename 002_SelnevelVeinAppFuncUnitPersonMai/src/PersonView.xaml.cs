@@ -59,11 +59,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                 // leaves the view mode unchanged.
                 if (viewModeType == "FaceThumbnailMode")
                 {
-                    Controller.ChangeThumbnailViewMode(CommonThumbnailGroupViewer.ThumbnailViewMode.FaceThumbnailMode);
+                    Controller.ChangeThumbnailMode(ThumbnailMode.Face);
                 }
                 else if (viewModeType == "FileThumbnailMode")
                 {
-                    Controller.ChangeThumbnailViewMode(CommonThumbnailGroupViewer.ThumbnailViewMode.FileThumbnailMode);
+                    Controller.ChangeThumbnailMode(ThumbnailMode.File);
                 }
             }
             catch (VAException)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using Selnevel.VeinApp.Common.AddOn;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.DataModel;
@@ -24,6 +25,24 @@ namespace Selnevel.VeinApp.Host
         /// The view.
         /// </summary>
         public string ItemId { get; set; }
+
+        /// <summary>
+        /// The text of the node.
+        /// </summary>
+        public string Caption { get; set; }
+
+        /// <summary>
+        /// The nodes below this one.
+        /// </summary>
+        public List<TreeItem> Children { get; } = new List<TreeItem>();
+
+        /// <summary>
+        /// The node below this one with an item id; null when there is none.
+        /// </summary>
+        public ITreeItemInfo GetTreeItemFromChildren(string itemId)
+        {
+            return this.Children.FirstOrDefault(child => child.ItemId == itemId);
+        }
     }
 
     /// <summary>
@@ -67,6 +86,10 @@ namespace Selnevel.VeinApp.Host
         public uint RequestProcess(RequestParam param)
         {
             object input = param.InParams == null || param.InParams.Count == 0 ? null : param.InParams[0].Item2;
+            if (param.TargetName == this.addOn.Name && this.addOn.Answer != null)
+            {
+                return this.addOn.Answer(param) ? Success() : Error();
+            }
             switch (param.ActionName)
             {
                 case "GetSelectedImages":
@@ -76,7 +99,37 @@ namespace Selnevel.VeinApp.Host
                     param.OutParam = this.DataModel;
                     break;
                 case "GetTreeRootItems":
-                    param.OutParam = this.addOn.ViewNames.Select(view => (ITreeItemInfo)new TreeItem { FunctionId = this.addOn.Name, ItemId = view }).ToList();
+                    param.OutParam = this.window.TreeItems.Cast<ITreeItemInfo>().ToList();
+                    break;
+                case "CreateTreeNode":
+                case "UpdateTreeNode":
+                case "StartProgressAnimation":
+                case "EndProgressAnimation":
+                    this.window.RefreshTree(null);
+                    break;
+                case "ChangeTopNodeName":
+                    this.window.RefreshTree((string)param.InParams[2].Item2);
+                    break;
+                case "ChangeDetailView":
+                    param.OutParam = this.window.ShowDetailView(true) ? Success() : Error();
+                    break;
+                case "UndoDetailView":
+                    param.OutParam = this.window.ShowDetailView(false) ? Success() : Error();
+                    break;
+                case "GetCurrentMainWindow":
+                    param.OutParam = this.window;
+                    break;
+                case "ShowMessageBox":
+                    param.OutParam = MessageBox.Show(this.window, (string)input, this.addOn.Name, (MessageBoxButton)param.InParams[1].Item2, (MessageBoxImage)param.InParams[2].Item2, (MessageBoxResult)param.InParams[3].Item2);
+                    break;
+                case "ShowFiles":
+                    // Opening a folder view belongs to another unit: the shell shows the folder.
+                    System.Diagnostics.Process.Start((string)input);
+                    param.OutParam = true;
+                    break;
+                case "GetButtonItemDictionaries":
+                    // The host's action buttons open other units, which are not here.
+                    param.OutParam = new List<Dictionary<string, object>>();
                     break;
                 case "DisplayView":
                     param.OutParam = this.window.ShowView((string)param.InParams[1].Item2) ? Success() : Error();

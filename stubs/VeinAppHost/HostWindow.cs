@@ -33,6 +33,11 @@ namespace Selnevel.VeinApp.Host
         private readonly TextBlock interruptPanel = new TextBlock { Text = "Nothing to show.", HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center, Visibility = Visibility.Collapsed };
 
         /// <summary>
+        /// The navigation tree, flattened: the add-on's views and their child nodes.
+        /// </summary>
+        private readonly ListBox treeList = new ListBox { Width = 180, DisplayMemberPath = "Caption", AllowDrop = true };
+
+        /// <summary>
         /// The views shown now.
         /// </summary>
         private Dictionary<AddOnViewType, object> views;
@@ -57,6 +62,32 @@ namespace Selnevel.VeinApp.Host
             DockPanel.SetDock(slider, Dock.Bottom);
             DockPanel root = new DockPanel();
             root.Children.Add(slider);
+            DockPanel.SetDock(this.treeList, Dock.Left);
+            root.Children.Add(this.treeList);
+            this.treeList.SelectionChanged += (sender, e) =>
+            {
+                TreeItem item = this.treeList.SelectedItem as TreeItem;
+                if (item != null && item.ItemId != this.currentView)
+                {
+                    this.Controller.DataModel.VATreeViewDataModel.CurrentNode = item;
+                }
+            };
+            this.treeList.ContextMenu = new ContextMenu();
+            MenuItem rename = new MenuItem { Header = "Rename..." };
+            rename.Click += (sender, e) => this.RenameNode(this.treeList.SelectedItem as TreeItem);
+            MenuItem delete = new MenuItem { Header = "Delete" };
+            delete.Click += (sender, e) =>
+            {
+                TreeItem item = this.treeList.SelectedItem as TreeItem;
+                if (item != null && this.addOn.DeleteChild != null && this.addOn.DeleteChild(item.ItemId))
+                {
+                    this.RefreshTree(null);
+                }
+            };
+            this.treeList.ContextMenu.Items.Add(rename);
+            this.treeList.ContextMenu.Items.Add(delete);
+            this.treeList.DragOver += (sender, e) => e.Effects = this.DropOnNode(e, false);
+            this.treeList.Drop += (sender, e) => this.DropOnNode(e, true);
             root.Children.Add(new Grid { Children = { this.viewPanel, this.interruptPanel } });
             this.Content = root;
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Close, (sender, e) => this.Close()));
@@ -84,6 +115,91 @@ namespace Selnevel.VeinApp.Host
             {
                 e.Cancel = true;
             }
+        }
+
+        /// <summary>
+        /// The root nodes of the tree.
+        /// </summary>
+        public List<TreeItem> TreeItems { get; } = new List<TreeItem>();
+
+        /// <summary>
+        /// Rebuilds the tree from the add-on; a caption renames the node of the current view.
+        /// </summary>
+        public void RefreshTree(string caption)
+        {
+            Dictionary<string, string> captions = this.TreeItems.ToDictionary(item => item.ItemId, item => item.Caption);
+            if (caption != null && this.currentView != null)
+            {
+                captions[this.currentView.Split('/')[0]] = caption;
+            }
+            this.TreeItems.Clear();
+            List<TreeItem> flat = new List<TreeItem>();
+            foreach (string view in this.addOn.ViewNames)
+            {
+                TreeItem root = new TreeItem { FunctionId = this.addOn.Name, ItemId = view, Caption = captions.ContainsKey(view) ? captions[view] : view };
+                Dictionary<string, object> node = new Dictionary<string, object> { { "ViewName", view }, { "NodeId", this.addOn.Name }, { "Caption", root.Caption } };
+                foreach (Dictionary<string, object> child in this.addOn.GetChildren == null ? new List<Dictionary<string, object>>() : this.addOn.GetChildren(node))
+                {
+                    root.Children.Add(new TreeItem { FunctionId = this.addOn.Name, ItemId = (string)child["ViewName"], Caption = "    " + child["Caption"] });
+                }
+                this.TreeItems.Add(root);
+                flat.Add(root);
+                flat.AddRange(root.Children);
+            }
+            this.treeList.ItemsSource = flat;
+            this.treeList.SelectedItem = flat.FirstOrDefault(item => item.ItemId == this.currentView);
+        }
+
+        /// <summary>
+        /// Asks for a new caption of a node and hands it to the add-on.
+        /// </summary>
+        private void RenameNode(TreeItem item)
+        {
+            if (item == null || this.addOn.RenameChild == null)
+            {
+                return;
+            }
+            TextBox text = new TextBox { Text = item.Caption.Trim(), Margin = new Thickness(8) };
+            Window input = new Window { Owner = this, Title = "Rename", Width = 300, SizeToContent = SizeToContent.Height, Content = text, WindowStartupLocation = WindowStartupLocation.CenterOwner };
+            text.KeyDown += (sender, e) => input.DialogResult = e.Key == Key.Enter ? true : e.Key == Key.Escape ? false : (bool?)null;
+            string caption;
+            if (input.ShowDialog() == true && this.addOn.RenameChild(item.ItemId, text.Text, out caption))
+            {
+                this.RefreshTree(null);
+            }
+        }
+
+        /// <summary>
+        /// Asks the add-on whether it takes the dragged data on the node under the mouse, and drops it there.
+        /// </summary>
+        private DragDropEffects DropOnNode(DragEventArgs e, bool drop)
+        {
+            e.Handled = true;
+            TreeItem target = (e.OriginalSource as FrameworkElement)?.DataContext as TreeItem;
+            string sourceView = e.Data.GetData(CommonDefine.DragSourceDataViewName) as string;
+            if (target == null || sourceView == null || this.addOn.CanExecuteDrop == null)
+            {
+                return DragDropEffects.None;
+            }
+            DragDropEffects effects = this.addOn.CanExecuteDrop(target.ItemId, this.addOn.Name, sourceView, e.KeyStates, e.Data, e.AllowedEffects);
+            if (drop && effects != DragDropEffects.None && this.addOn.ExecuteDrop(target.ItemId, this.addOn.Name, sourceView, e.Data, effects))
+            {
+                this.RefreshTree(null);
+            }
+            return effects;
+        }
+
+        /// <summary>
+        /// Shows the add-on's detail view in place of its views, or its views again.
+        /// </summary>
+        public bool ShowDetailView(bool show)
+        {
+            if (!show)
+            {
+                return this.addOn.DestroyDetailView != null && VAResultCode.IsSuccess(this.addOn.DestroyDetailView()) && this.Place(this.views, false);
+            }
+            Dictionary<AddOnViewType, object> created;
+            return this.addOn.CreateDetailView != null && VAResultCode.IsSuccess(this.addOn.CreateDetailView(this, out created)) && this.Place(created, true);
         }
 
         /// <summary>
@@ -120,25 +236,36 @@ namespace Selnevel.VeinApp.Host
             }
             this.views = created;
             this.currentView = viewName;
+            this.Place(created, true);
+            if (this.addOn.Enter != null)
+            {
+                this.addOn.Enter(previous == null ? null : this.addOn.Name, previous, viewName);
+            }
+            this.RefreshTree(null);
+            return true;
+        }
+
+        /// <summary>
+        /// Puts views into the window: the main or workshop view fills it, menus go on top and the
+        /// other views below. New view models are initialized and entered.
+        /// </summary>
+        private bool Place(Dictionary<AddOnViewType, object> created, bool enter)
+        {
             this.viewPanel.Children.Clear();
-            foreach (KeyValuePair<AddOnViewType, object> view in created.OrderBy(pair => pair.Key == AddOnViewType.MainView))
+            foreach (KeyValuePair<AddOnViewType, object> view in created.OrderBy(pair => pair.Key == AddOnViewType.MainView || pair.Key == AddOnViewType.WorkshopView))
             {
                 UIElementViewModel model = view.Value as UIElementViewModel;
-                if (model != null)
+                if (model != null && enter)
                 {
                     model.Initialize();
                     model.Enter();
                 }
                 ContentControl control = new ContentControl { Content = view.Value };
-                if (view.Key != AddOnViewType.MainView)
+                if (view.Key != AddOnViewType.MainView && view.Key != AddOnViewType.WorkshopView)
                 {
-                    DockPanel.SetDock(control, view.Key == AddOnViewType.Menu || view.Key == AddOnViewType.FileMenu ? Dock.Top : Dock.Bottom);
+                    DockPanel.SetDock(control, view.Key == AddOnViewType.Menu || view.Key == AddOnViewType.FileMenu || view.Key == AddOnViewType.ManipulationView ? Dock.Top : Dock.Bottom);
                 }
                 this.viewPanel.Children.Add(control);
-            }
-            if (this.addOn.Enter != null)
-            {
-                this.addOn.Enter(previous == null ? null : this.addOn.Name, previous, viewName);
             }
             return true;
         }

@@ -18,6 +18,16 @@ namespace Selnevel.VeinApp.Host
     public delegate uint CreateViewHandler(Window owner, string viewName, out Dictionary<AddOnViewType, object> viewDictionary);
 
     /// <summary>
+    /// Creates the detail view of an add-on.
+    /// </summary>
+    public delegate uint CreateDetailViewHandler(Window owner, out Dictionary<AddOnViewType, object> viewDictionary);
+
+    /// <summary>
+    /// Renames a tree node of an add-on.
+    /// </summary>
+    public delegate bool RenameChildHandler(string viewName, string inputCaption, out string definitionCaption);
+
+    /// <summary>
     /// The entry points of an add-on main class; the view changes are optional.
     /// </summary>
     public class AddOn
@@ -66,6 +76,46 @@ namespace Selnevel.VeinApp.Host
         /// Runs the command line, or null.
         /// </summary>
         public Func<CommandAnalyzer, uint> ExecuteCommandLine { get; set; }
+
+        /// <summary>
+        /// CreateDetailView(owner, out views), or null.
+        /// </summary>
+        public CreateDetailViewHandler CreateDetailView { get; set; }
+
+        /// <summary>
+        /// DestroyDetailView(), or null.
+        /// </summary>
+        public Func<uint> DestroyDetailView { get; set; }
+
+        /// <summary>
+        /// The child nodes of a tree node (ViewName, NodeId, Caption), or null.
+        /// </summary>
+        public Func<Dictionary<string, object>, IList<Dictionary<string, object>>> GetChildren { get; set; }
+
+        /// <summary>
+        /// Renames a child node, or null.
+        /// </summary>
+        public RenameChildHandler RenameChild { get; set; }
+
+        /// <summary>
+        /// Deletes a child node, or null.
+        /// </summary>
+        public Func<string, bool> DeleteChild { get; set; }
+
+        /// <summary>
+        /// CanExecuteDrop(target view, source add-on, source view, keys, data, allowed), or null.
+        /// </summary>
+        public Func<string, string, string, DragDropKeyStates, IDataObject, DragDropEffects, DragDropEffects> CanExecuteDrop { get; set; }
+
+        /// <summary>
+        /// ExecuteDrop(target view, source add-on, source view, data, effect), or null.
+        /// </summary>
+        public Func<string, string, string, IDataObject, DragDropEffects, bool> ExecuteDrop { get; set; }
+
+        /// <summary>
+        /// Carries out a request sent to the add-on by name; false when it has no such action.
+        /// </summary>
+        public Func<RequestParam, bool> Answer { get; set; }
     }
 
     /// <summary>
@@ -85,11 +135,20 @@ namespace Selnevel.VeinApp.Host
                 Console.Error.WriteLine("usage: VeinAppHost PhotoLayoutPrint|StickerPrint [photo ...]");
                 Console.Error.WriteLine("       VeinAppHost MovieCapture <movie>");
                 Console.Error.WriteLine("       VeinAppHost PremiumMaterial [MaterialBrowserView|MaterialManagerView] [-f option -d file]");
+                Console.Error.WriteLine("       VeinAppHost Person [RegisteredPersonGroup[/id]|UnregisteredPerson|ExclusionPerson] [photo ...]");
                 return 2;
             }
             List<string> rest = args.Skip(1).ToList();
-            string viewName = addOn.ViewNames.Contains(rest.FirstOrDefault()) ? rest[0] : addOn.ViewNames[0];
+            string viewName = addOn.ViewNames.Contains((rest.FirstOrDefault() ?? string.Empty).Split('/')[0]) ? rest[0] : addOn.ViewNames[0];
             rest.Remove(viewName);
+            if (addOn.Name == "Person")
+            {
+                // The face engine is not here: each photo named becomes a face of its own unnamed cluster.
+                foreach (string photo in rest)
+                {
+                    Helper.DBHelper.CasperHelper.AddDetectedFace(photo, System.IO.File.GetLastWriteTime(photo), null);
+                }
+            }
 
             Application application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/VeinAppHost;component/HostResources.xaml") });
@@ -147,8 +206,60 @@ namespace Selnevel.VeinApp.Host
                         Leave = premium.Leave,
                         ExecuteCommandLine = premium.ExecuteCommandLine,
                     };
+                case "Person":
+                    FuncUnit.Person.Main.PersonAddOnMain person = new FuncUnit.Person.Main.PersonAddOnMain();
+                    return new AddOn
+                    {
+                        Name = unit,
+                        ViewNames = new[] { "RegisteredPersonGroup", "UnregisteredPerson", "ExclusionPerson" },
+                        Initialize = person.Initialize,
+                        CreateView = person.CreateView,
+                        Uninitialize = person.Uninitialize,
+                        Enter = person.Enter,
+                        Leave = person.Leave,
+                        CreateDetailView = person.CreateDetailView,
+                        DestroyDetailView = person.DestroyDetailView,
+                        GetChildren = person.GetChildren,
+                        RenameChild = (string view, string caption, out string result) =>
+                        {
+                            result = caption;
+                            return person.CanRenameChild(view) && person.RenameChild(view, caption, out result);
+                        },
+                        DeleteChild = view => person.CanDeleteChild(view) && person.DeleteChild(view),
+                        CanExecuteDrop = person.CanExecuteDrop,
+                        ExecuteDrop = (target, sourceAddOn, sourceView, data, effect) =>
+                        {
+                            person.PrepareDrop(false);
+                            return person.ExecuteDrop(target, sourceAddOn, sourceView, data, effect);
+                        },
+                        Answer = param => AnswerPerson(person, param),
+                    };
                 default:
                     return null;
+            }
+        }
+
+        /// <summary>
+        /// Hands the gestures that the person unit sends to itself back to its main class.
+        /// </summary>
+        private static bool AnswerPerson(FuncUnit.Person.Main.PersonAddOnMain person, RequestParam param)
+        {
+            if (!(param.InParams[0].Item2 is FuncUnit.Person.Main.Common.Constants.PersonGestures))
+            {
+                return false;
+            }
+            FuncUnit.Person.Main.Common.Constants.PersonGestures gesture = (FuncUnit.Person.Main.Common.Constants.PersonGestures)param.InParams[0].Item2;
+            string sender = (string)param.InParams[1].Item2;
+            switch (param.ActionName)
+            {
+                case "ExecuteGesture":
+                    person.ExecuteGesture(gesture, sender);
+                    return true;
+                case "JudgeGesture":
+                    param.OutParam = person.JudgeGesture(gesture, sender);
+                    return true;
+                default:
+                    return false;
             }
         }
     }

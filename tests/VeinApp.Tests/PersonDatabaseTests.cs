@@ -4,6 +4,7 @@ using System.Linq;
 using CASPERUtility;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.Defines;
+using Selnevel.VeinApp.Common.Exceptions;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Configurations;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
@@ -58,7 +59,7 @@ namespace VeinApp.Tests
             settings.LoadPersonSettings();
             Assert.Equal(SortType.Date, settings.PersonSetting.SortType);
             Assert.Equal(ThumbnailMode.Face, settings.PersonSetting.RegisteredThumbnailMode);
-            Assert.Equal(100, settings.PersonSetting.MaxSliderPosition);
+            Assert.Equal(288, settings.PersonSetting.MaxSliderPosition);
 
             settings.PersonSetting.SortType = SortType.Name;
             settings.PersonSetting.SliderPosition = 40;
@@ -67,13 +68,21 @@ namespace VeinApp.Tests
             read.LoadPersonSettings();
             Assert.Equal(SortType.Name, read.PersonSetting.SortType);
             Assert.Equal(40, read.PersonSetting.SliderPosition);
-            Assert.Equal(100, read.PersonSetting.MaxSliderPosition);
+            Assert.Equal(288, read.PersonSetting.MaxSliderPosition);
 
             File.WriteAllText(file, "<PersonSettings><SortType>");
             PersonSettings broken = new PersonSettings();
             broken.LoadPersonSettings();
             Assert.Equal(SortType.Date, broken.PersonSetting.SortType);
             File.Delete(file);
+        }
+
+        [Fact]
+        public void FailedRequestsThrowOnlyWhenTheProgramMustEnd()
+        {
+            PersonAddOnHelper.ThrowRequestProcessException(PersonAddOnHelper.RequestProcessErrorType.ResultCode, "TreeViewUnit", "CreateTreeNode", VAResultCode.Error(VAResultCode.Module.BaseUnit, VAResultCode.Result.Failure));
+            Assert.Throws<VADiskFullException>(() => PersonAddOnHelper.ThrowRequestProcessException(PersonAddOnHelper.RequestProcessErrorType.OutParam, "BaseUnit", "ShowDialog", VAResultCode.Error(VAResultCode.Module.BaseUnit, VAResultCode.Result.DiskFull)));
+            Assert.Throws<VAOutOfMemoryException>(() => PersonAddOnHelper.ThrowRequestProcessException(PersonAddOnHelper.RequestProcessErrorType.ResultCode, "BaseUnit", "ShowDialog", VAResultCode.Error(VAResultCode.Module.BaseUnit, VAResultCode.Result.OutOfMemory)));
         }
     }
 }

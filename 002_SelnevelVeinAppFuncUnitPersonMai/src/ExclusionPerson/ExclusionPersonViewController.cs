@@ -53,14 +53,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson
         {
             // -1 clears the remembered thumbnail rate, so a value left by another view does not
             // carry over into this one.
-            this.PersonAddOnMain.CurrentDataModel.CurrentSelectedThumbnailsRate = -1;
+            PersonAddOnMain.CurrentDataModel.CurrentSelectedThumbnailsRate = -1;
             // サムネイルビューモード取得
-            this.PersonAddOnMain.CurrentDataModel.CurrentThumbnailMode = this.PersonAddOnMain.Settings.PersonSetting.ExclusionPersonThumbnailMode;
+            PersonAddOnMain.CurrentDataModel.CurrentThumbnailMode = PersonAddOnMain.Settings.PersonSetting.ExclusionPersonThumbnailMode;
 
             // Sort type and order come from the shared person settings, unlike the thumbnail mode,
             // which has its own setting for this view.
-            this.PersonAddOnMain.CurrentDataModel.CurrentSortType = this.PersonAddOnMain.Settings.PersonSetting.SortType;
-            this.PersonAddOnMain.CurrentDataModel.CurrentSortOrder = this.PersonAddOnMain.Settings.PersonSetting.SortOrder;
+            PersonAddOnMain.CurrentDataModel.CurrentSortType = PersonAddOnMain.Settings.PersonSetting.SortType;
+            PersonAddOnMain.CurrentDataModel.CurrentSortOrder = PersonAddOnMain.Settings.PersonSetting.SortOrder;
 
             // The current data model has to be filled in before the base builds the view, because
             // the base reads it while building.
@@ -83,7 +83,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson
             }
 
             // ライフイベント関連
-            this.PersonAddOnMain.Survey.IncrementCounterInfo(this.PersonAddOnMain.Survey.ItemNameLaunchPV);
+            PersonAddOnMain.Survey.IncrementCounterInfo(PersonAddOnMain.Survey.ItemNameLaunchPV);
         }
 
         /// <summary>

@@ -14,12 +14,8 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
 using Selnevel.VeinApp.FuncUnit.Person.Main.DataTemplateSelectors;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Engine;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Factories;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
-using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel.AddOn;
 using Selnevel.VeinApp.FuncUnit.Person.PersonRes;
-using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson.Common;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson.ContextMenu;
 using Selnevel.VeinApp.Helper.DBHelper;
 using System;
@@ -115,7 +111,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             CreateActionButtons(PersonRes.Resources.PersonDetailViewActionItems, ActionButtonCollectionDetailView);            			
         }
 
-        public override void CreateView(Window owner, Controller.PersonController controller)
+        public override void CreateView(Window owner, PersonController controller)
         {
             base.CreateView(owner, controller);
             // With no model the base view has nothing to show, so the launch counter is counted
@@ -181,8 +177,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             settings.ActionButtonView = new ConvertedActionButtonPanel(ActionButtonCollectionDetailView, ItemTemplateSelector, ItemsRelativeCommand);
             var viewDic = DetailViewFrame.CreateDetailView(settings);
             var retDic = new Dictionary<AddOnViewType, object>();
-            retDic.Add(AddOnViewType.DetailView_WorkShopView, viewDic[DetailViewConstants.DetailViewWorkshopViewKey]);
-            retDic.Add(AddOnViewType.DetailView_ControlView, viewDic[DetailViewConstants.DetailViewControlViewKey]);
+            retDic.Add(AddOnViewType.WorkshopView, viewDic[DetailViewConstants.DetailViewWorkshopViewKey]);
+            retDic.Add(AddOnViewType.ControlView, viewDic[DetailViewConstants.DetailViewControlViewKey]);
             // These flags are set only after the view is built, so a failure while building leaves
             // the controller in thumbnail mode.
             this.isDetailViewing = true;
@@ -248,11 +244,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 PersonDataViewModel PersonDataViewModelCache = new PersonDataViewModel(personData, this.ViewType);
                 if (PersonAddOnMain.Settings.PersonSetting.RegisteredThumbnailMode == ThumbnailMode.Face)
                 {
-                    PersonDataViewModelCache.ThumbnailViewMode = ThumbnailViewMode.FaceRange;
+                    PersonDataViewModelCache.ThumbnailViewMode = ThumbnailViewMode.Face;
                 }
                 else
                 {
-                    PersonDataViewModelCache.ThumbnailViewMode = ThumbnailViewMode.EntireImage;
+                    PersonDataViewModelCache.ThumbnailViewMode = ThumbnailViewMode.File;
                 }
                 foreach (FaceDataViewModel viewModel in PersonDataViewModelCache.ThumbnailViewItemViewModels)
                 {
@@ -368,7 +364,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                         MenuCommand = PersonCommandManager.PersonViewRelayCommand,
                         MenuCommandParameter = PersonGestures.ContextMenuSortDate
                     },
-                    new RegisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortType, SortType.RegisteredDate, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text)
+                    new RegisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortType, SortType.Extension, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text)
                     {
                         MenuCommand = PersonCommandManager.PersonViewRelayCommand,
                         MenuCommandParameter = PersonGestures.ContextMenuSortType
@@ -645,13 +641,13 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             {
                 switch (VAResultCode.GetResult(ret))
                 {
-                    case VAResultCode.Result.CommonErrorOutOfMemory:
+                    case VAResultCode.Result.OutOfMemory:
                         throw new VAOutOfMemoryException();
 
-                    case VAResultCode.Result.CommonErrorDiskFull:
+                    case VAResultCode.Result.DiskFull:
                         throw new VADiskFullException();
 
-                    case VAResultCode.Result.CommonErrorApplicationFile:
+                    case VAResultCode.Result.ApplicationFileError:
                         throw new VAApplicationFileException();
 
                     default:
@@ -1667,11 +1663,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                     switch (PersonAddOnMain.CurrentDataModel.CurrentThumbnailMode)
                     {
                         case ThumbnailMode.Face:
-                            viewModel.ThumbnailViewMode = ThumbnailViewMode.FaceRange;
+                            viewModel.ThumbnailViewMode = ThumbnailViewMode.Face;
                             break;
 
                         case ThumbnailMode.File:
-                            viewModel.ThumbnailViewMode = ThumbnailViewMode.EntireImage;
+                            viewModel.ThumbnailViewMode = ThumbnailViewMode.File;
                             break;
                     }
 

@@ -7,7 +7,6 @@ using Selnevel.VeinApp.Common.Utilities;
 using Selnevel.VeinApp.CommonCustomControl.ViewModel;
 using Selnevel.VeinApp.FuncUnit.CommonEvent.CommonThumbnailGroupViewer;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.ThumbnailGroupViewer;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Common.ThumbnailGroupViewer.RegisteredPersonThumbnailGroupViewer;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup

@@ -11,7 +11,6 @@ using Selnevel.VeinApp.Common.Helpers;
 using Selnevel.VeinApp.DbHelper;
 using Selnevel.VeinApp.EventAgg;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Views;
 using Selnevel.VeinApp.Common.Wrapper.Dto.Device;
 using Selnevel.VeinApp.Imaging.Public;
 

@@ -28,7 +28,6 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.Common;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Event;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Data;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Properties;
 using Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ContextMenu;
@@ -1114,15 +1113,15 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
                 if (VAResultCode.IsSuccess(ret) == false)
                 {
                     VAResultCode.Result result = VAResultCode.GetResult(ret);
-                    if (VAResultCode.Result.RESULT_OUT_OF_MEMORY == result)
+                    if (VAResultCode.Result.OutOfMemory == result)
                     {
                         throw new VAOutOfMemoryException();
                     }
-                    else if (VAResultCode.Result.RESULT_DISK_FULL == result)
+                    else if (VAResultCode.Result.DiskFull == result)
                     {
                         throw new VADiskFullException();
                     }
-                    else if (VAResultCode.Result.RESULT_APPLICATION_FILE_FAILURE == result)
+                    else if (VAResultCode.Result.ApplicationFileError == result)
                     {
                         throw new VAApplicationFileException();
                     }

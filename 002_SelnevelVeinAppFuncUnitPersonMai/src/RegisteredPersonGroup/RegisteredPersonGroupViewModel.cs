@@ -138,7 +138,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             try
             {
                 // Items map one-to-one, person to PrimaryFaceDataViewModel, so adds and removes
-                // mirror each other.
+                // mirror each other; the reverse handler is off while mirroring.
+                this.ThumbnailViewItemViewModels.CollectionChanged -= this.OnPrimaryFaceDataViewModelListCollectionChanged;
                 if (e.Action == NotifyCollectionChangedAction.Add)
                 {
                     foreach (PersonDataViewModel personData in e.NewItems)
@@ -157,10 +158,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
                       e.Action == NotifyCollectionChangedAction.Move ||
                       e.Action == NotifyCollectionChangedAction.Replace)
                 {
-                    // Reset, Move and Replace clear the thumbnails and refill them only from the
-                    // items carried in the event.
+                    // Reset, Move and Replace refill the thumbnails from the whole person list.
                     this.ThumbnailViewItemViewModels.Clear();
-                    foreach (PersonDataViewModel personData in e.NewItems)
+                    foreach (PersonDataViewModel personData in this.PersonDataViewModelList)
                     {
                         this.ThumbnailViewItemViewModels.Add(personData.PrimaryFaceDataViewModel);
                     }
@@ -178,6 +178,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             {
                 throw new VAUnknownException(exp.Message, exp);
             }
+            finally
+            {
+                this.ThumbnailViewItemViewModels.CollectionChanged += this.OnPrimaryFaceDataViewModelListCollectionChanged;
+            }
         }
 
         /// <summary>
@@ -189,6 +193,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
         {
             try
             {
+                this.PersonDataViewModelList.CollectionChanged -= this.OnPersonDataViewModelListCollectionChanged;
                 if (e.Action == NotifyCollectionChangedAction.Add)
                 {
                     foreach (FaceDataViewModel face in e.NewItems)
@@ -210,7 +215,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
                   e.Action == NotifyCollectionChangedAction.Replace)
                 {
                     this.PersonDataViewModelList.Clear();
-                    foreach (FaceDataViewModel face in e.NewItems)
+                    foreach (FaceDataViewModel face in this.ThumbnailViewItemViewModels)
                     {
                         this.PersonDataViewModelList.Add(face.PersonDataViewModel);
                     }
@@ -227,6 +232,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             catch (Exception exp)
             {
                 throw new VAUnknownException(exp.Message, exp);
+            }
+            finally
+            {
+                this.PersonDataViewModelList.CollectionChanged += this.OnPersonDataViewModelListCollectionChanged;
             }
         }
 

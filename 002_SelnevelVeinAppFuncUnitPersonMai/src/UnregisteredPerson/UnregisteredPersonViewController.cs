@@ -319,9 +319,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
       Dictionary<AddOnViewType, object> returnValue = new Dictionary<AddOnViewType, object>();
       // The three keys pick the workshop, control and menu parts out of the detail frame's result.
       // A missing key throws KeyNotFoundException.
-      returnValue.Add(AddOnViewType.ThumbnailView, result[DetailViewConstants.DetailViewWorkshopViewKey]);
+      returnValue.Add(AddOnViewType.WorkshopView, result[DetailViewConstants.DetailViewWorkshopViewKey]);
       returnValue.Add(AddOnViewType.ControlView, result[DetailViewConstants.DetailViewControlViewKey]);
-      returnValue.Add(AddOnViewType.MenuView, result[DetailViewConstants.DetailViewFileMenuKey]);
+      returnValue.Add(AddOnViewType.ManipulationView, result[DetailViewConstants.DetailViewFileMenuKey]);
 
       // 詳細表示フラグを立てる
       isDetailViewing = true;
@@ -896,11 +896,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
       // mode shows the whole photo.
       if (PersonAddOnMain.Settings.PersonSetting.UnregisteredThumbnailMode == ThumbnailMode.Face)
       {
-        personDataViewModel.ThumbnailViewMode = ThumbnailViewMode.ImageSingleAlignment;
+        personDataViewModel.ThumbnailViewMode = ThumbnailViewMode.Face;
       }
       else
       {
-        personDataViewModel.ThumbnailViewMode = ThumbnailViewMode.ImageMultiAlignment;
+        personDataViewModel.ThumbnailViewMode = ThumbnailViewMode.File;
       }
 
       foreach (FaceDataViewModel faceViewModel in personDataViewModel.ThumbnailViewItemViewModels)
@@ -940,9 +940,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
 
       itemViewModels.Add(new ContextMenuItemViewModel { Header = Properties.Resources.ContextMenuSort, MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSetSort,
         Children = new ObservableCollection<ContextMenuItemViewModel> { 
-          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortDate, SortType.RegisterDate, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortDate },
-          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortType, SortType.TypeDate, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortType },
-          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortName, SortType.PersonName, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortName },
+          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortDate, SortType.Date, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortDate },
+          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortType, SortType.Extension, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortType },
+          new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortName, SortType.Name, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortName },
           new ContextMenuItemViewModel(true),
           new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortAscending, SortOrder.Ascending, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortAscendingOrder },
           new UnregisteredPersonContextMenuItemViewModel(Properties.Resources.ContextMenuSortDescending, SortOrder.Descending, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text) { MenuCommand = PersonCommandManager.PersonViewRelayCommand, MenuCommandParameter = PersonGestures.ContextMenuSortDescendingOrder },

@@ -80,9 +80,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                             OnPropertyChanged("ThumbnailImage");
                         }
                         break;
-                    // The source reports PersonName, but the view binds to Name, so the event is
-                    // raised under that name.
-                    case "PersonName":
+                    // PersonData reports the name as Name.
+                    case "Name":
                         OnPropertyChanged("Name");
                         break;
                     case "PreviousPerson":

@@ -17,7 +17,6 @@ using Selnevel.VeinApp.CommonCustomControl.DataModel;
 using Selnevel.VeinApp.FuncUnit.CommonEvent.CommonClasses;
 using Selnevel.VeinApp.FuncUnit.CommonEvent.CommonThumbnailGroupViewer;
 
-using PersonAddOnMain.Settings;
 
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command;
@@ -235,8 +234,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
             ThumbnailDataModel = FaceData;
 
             // The slider limits double as the minimum and maximum image size.
-            ThumbnailImageMinSize = (double)PersonSetting.MinSliderPosition;
-            ThumbnailImageMaxSize = (double)PersonSetting.MaxSliderPosition;
+            ThumbnailImageMinSize = (double)PersonAddOnMain.Settings.PersonSetting.MinSliderPosition;
+            ThumbnailImageMaxSize = (double)PersonAddOnMain.Settings.PersonSetting.MaxSliderPosition;
         }
 
         protected override void ChangeThumbnailBorder()

@@ -422,7 +422,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                 }
 
                 // 昇順はそのまま、降順は符号を反転
-                ret = ret * ((order == Selnevel.VeinApp.Common.Defines.SortOrder.Asc) ? 1 : -1);
+                ret = ret * ((order == Selnevel.VeinApp.Common.Defines.SortOrder.Ascending) ? 1 : -1);
 
                 return ret;
             });

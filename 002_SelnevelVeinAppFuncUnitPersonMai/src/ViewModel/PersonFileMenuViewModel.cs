@@ -256,7 +256,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
 															// 0.撮影日時
 															new PersonFileMenuItemViewModel(
 																Resources.FileMenuSortDate,
-																SortType.ShootingDate,
+																SortType.Date,
 																PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType.Text)
 															{
 																MenuCommand = PersonCommandManager.PersonViewRelayCommand,
@@ -266,7 +266,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
 															// 1.ファイルの種類
 															new PersonFileMenuItemViewModel(
 																Resources.FileMenuSortType,
-																SortType.Type,
+																SortType.Extension,
 																PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType.Text)
 															{
 																MenuCommand = PersonCommandManager.PersonViewRelayCommand,
@@ -276,7 +276,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
 															// 2.ファイル名
 															new PersonFileMenuItemViewModel(
 																Resources.FileMenuSortName,
-																SortType.FileName,
+																SortType.Name,
 																PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType.Text)
 															{
 																MenuCommand = PersonCommandManager.PersonViewRelayCommand,

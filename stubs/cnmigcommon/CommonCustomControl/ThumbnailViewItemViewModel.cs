@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using Selnevel.VeinApp.Common.CommonClasses;
+using Selnevel.VeinApp.CommonCustomControl.DataModel;
 
 namespace Selnevel.VeinApp.CommonCustomControl.ViewModel
 {
@@ -22,6 +23,27 @@ namespace Selnevel.VeinApp.CommonCustomControl.ViewModel
         /// Backing fields.
         /// </summary>
         private bool isSelected, isFocused;
+
+        /// <summary>
+        /// Backing fields.
+        /// </summary>
+        private bool isEditing, isDragging;
+
+        /// <summary>
+        /// Backing fields of the file and key, used while no data model is set.
+        /// </summary>
+        private string fullPath, fileName, uniqueKey;
+
+        /// <summary>
+        /// Backs ThumbnailVisibility without a WPF-typed field: the numeric value of
+        /// System.Windows.Visibility (0 Visible, 1 Hidden, 2 Collapsed).
+        /// </summary>
+        private int thumbnailVisibility;
+
+        /// <summary>
+        /// Backs ThumbnailDataModel.
+        /// </summary>
+        private ThumbnailViewItemDataModel thumbnailDataModel;
 
         /// <summary>
         /// The side of the thumbnail area.
@@ -68,14 +90,126 @@ namespace Selnevel.VeinApp.CommonCustomControl.ViewModel
         }
 
         /// <summary>
-        /// The image file.
+        /// The image file: the data model's file when a data model is set, otherwise the value set
+        /// here.
         /// </summary>
-        public string FullPath { get; set; }
+        public string FullPath
+        {
+            get { return this.thumbnailDataModel != null ? this.thumbnailDataModel.FullPath : this.fullPath; }
+            set
+            {
+                if (this.thumbnailDataModel != null)
+                {
+                    this.thumbnailDataModel.FullPath = value;
+                }
+                else
+                {
+                    this.fullPath = value;
+                }
+                this.OnPropertyChanged("FullPath");
+            }
+        }
 
         /// <summary>
-        /// The name shown under the thumbnail.
+        /// The name shown under the thumbnail: the data model's name when a data model is set,
+        /// otherwise the value set here.
         /// </summary>
-        public string FileName { get; set; }
+        public string FileName
+        {
+            get { return this.thumbnailDataModel != null ? this.thumbnailDataModel.FileName : this.fileName; }
+            set
+            {
+                if (this.thumbnailDataModel != null)
+                {
+                    this.thumbnailDataModel.FileName = value;
+                }
+                else
+                {
+                    this.fileName = value;
+                }
+                this.OnPropertyChanged("FileName");
+            }
+        }
+
+        /// <summary>
+        /// A key that tells the items of a list apart; the item's own, not the data model's.
+        /// </summary>
+        public string UniqueKey
+        {
+            get { return this.uniqueKey; }
+            set
+            {
+                if (this.uniqueKey != value)
+                {
+                    this.uniqueKey = value;
+                    this.OnPropertyChanged("UniqueKey");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the thumbnail is shown.
+        /// </summary>
+        public Visibility ThumbnailVisibility
+        {
+            get { return (Visibility)this.thumbnailVisibility; }
+            set
+            {
+                if (this.thumbnailVisibility != (int)value)
+                {
+                    this.thumbnailVisibility = (int)value;
+                    this.OnPropertyChanged("ThumbnailVisibility");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The data (file, name, key) the thumbnail shows; FullPath and FileName follow it.
+        /// </summary>
+        public ThumbnailViewItemDataModel ThumbnailDataModel
+        {
+            get { return this.thumbnailDataModel; }
+            set
+            {
+                if (this.thumbnailDataModel != value)
+                {
+                    this.thumbnailDataModel = value;
+                    this.OnThumbnailDataModelChanged();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the item's name is being edited.
+        /// </summary>
+        public virtual bool IsEditing
+        {
+            get { return this.isEditing; }
+            set
+            {
+                if (this.isEditing != value)
+                {
+                    this.isEditing = value;
+                    this.OnPropertyChanged("IsEditing");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the item is being dragged.
+        /// </summary>
+        public bool IsDragging
+        {
+            get { return this.isDragging; }
+            set
+            {
+                if (this.isDragging != value)
+                {
+                    this.isDragging = value;
+                    this.OnPropertyChanged("IsDragging");
+                }
+            }
+        }
 
         /// <summary>
         /// Whether the thumbnail is selected.
@@ -107,6 +241,26 @@ namespace Selnevel.VeinApp.CommonCustomControl.ViewModel
                     this.OnPropertyChanged("IsFocused");
                 }
             }
+        }
+
+        /// <summary>
+        /// Shows another data model, or the same one again (the thumbnail is drawn anew even when
+        /// the object is unchanged, e.g. after its face region changed).
+        /// </summary>
+        public void UpdateThumbnailItemDataModel(ThumbnailViewItemDataModel dataModel)
+        {
+            this.thumbnailDataModel = dataModel;
+            this.OnThumbnailDataModelChanged();
+        }
+
+        /// <summary>
+        /// Announces ThumbnailDataModel and the properties that follow it.
+        /// </summary>
+        private void OnThumbnailDataModelChanged()
+        {
+            this.OnPropertyChanged("ThumbnailDataModel");
+            this.OnPropertyChanged("FullPath");
+            this.OnPropertyChanged("FileName");
         }
     }
 

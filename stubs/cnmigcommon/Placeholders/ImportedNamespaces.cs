@@ -48,3 +48,155 @@ namespace Selnevel.VeinApp.FuncUnit.CommonInput.ModeView
     {
     }
 }
+
+namespace Selnevel.VeinApp.Common.Business.Dto
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Common.Entities.Person
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Common.Helpers
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Common.Workers
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Common.Wrapper.Dto.Device
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.CommonCustomControl.CommonCustomSlideWindow
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+
+
+namespace Selnevel.VeinApp.CommonCustomControl.View
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.CommonUserControl.CommonControl.ThumbnailControl.ViewModel
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.DB.Tables
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.DbHelper
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.EventAgg
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.FuncUnit.CommonDetailView.ViewModel
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.FuncUnit.CommonEvent.CommonMessageBoxGroupViewer
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Helper.AddOnArgument
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.Imaging.Public
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}

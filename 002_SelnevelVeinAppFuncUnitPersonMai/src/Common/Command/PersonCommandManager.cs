@@ -168,13 +168,13 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command
                 {
                     switch (VAResultCode.GetResult(result))
                     {
-                        case VAResultCode.Result.MEMORY_SHORTAGE:
+                        case VAResultCode.Result.OutOfMemory:
                             throw new VAOutOfMemoryException();
 
-                        case VAResultCode.Result.FILESYSTEM_FULL:
+                        case VAResultCode.Result.DiskFull:
                             throw new VADiskFullException();
 
-                        case VAResultCode.Result.FILE_NOT_FOUND:
+                        case VAResultCode.Result.ApplicationFileError:
                             throw new VAApplicationFileException();
 
                         default:

@@ -29,5 +29,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants
         /// 除外人物ビュー
         /// </summary>
         ExclusionPersonView,
+
+        PersonView,
+
+        PersonSearchResultView,
+
+        TemporaryPersonView,
     }
 }

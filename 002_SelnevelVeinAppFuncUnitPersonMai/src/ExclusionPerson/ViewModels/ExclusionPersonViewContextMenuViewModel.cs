@@ -253,7 +253,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
                     // 更新日時
                     new ExclusionPersonViewContextMenuItemViewModel(
                         FuncUnit.Person.Main.Properties.Resources.ContextMenuSortDate,
-                        SortType.LastUpdateDate,
+                        SortType.Date,
                         ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text)
                     {
                         // The sort field items and the order items share one submenu, split by a
@@ -266,7 +266,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
                     // 種類
                     new ExclusionPersonViewContextMenuItemViewModel(
                         FuncUnit.Person.Main.Properties.Resources.ContextMenuSortType,
-                         SortType.Type,
+                         SortType.Extension,
                         ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Text)
                     {
                         MenuCommand = PersonCommandManager.PersonViewRelayCommand,

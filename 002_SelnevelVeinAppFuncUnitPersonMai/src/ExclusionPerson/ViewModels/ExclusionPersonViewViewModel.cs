@@ -15,7 +15,6 @@ using Selnevel.VeinApp.Common.Defines;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Factories;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Common.ViewModel;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Data;
 using Selnevel.VeinApp.FuncUnit.Person.Main.DataTemplateSelectors;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.InternalClasses;
@@ -405,8 +404,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
             registFaceDataList.Add(faceData);
 
             // Null means the registration failed. An empty array means only this face was moved,
-            // so only it is removed. Otherwise each returned id is treated as a person id and that
-            // whole person is removed from the view.
+            // so only it is removed. Otherwise the returned ids are faces no longer in the
+            // database, and those faces are removed from the view.
             int[] updateFaceIds = PersonController.RegisterFaceDatas(target, registFaceDataList.ToArray());
             if (updateFaceIds == null)
             {
@@ -418,10 +417,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
             }
             else
             {
-                foreach (int removePersonId in updateFaceIds)
+                foreach (int removeFaceId in updateFaceIds)
                 {
-                    PersonData removePerson = this.GetPersonData(removePersonId);
-                    this.Remove(removePerson);
+                    this.Remove(removeFaceId);
                 }
             }
 

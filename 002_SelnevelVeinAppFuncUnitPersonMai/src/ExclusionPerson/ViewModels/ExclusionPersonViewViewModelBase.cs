@@ -15,7 +15,6 @@ using Selnevel.VeinApp.CommonCustomControl.ViewModel;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Data;
-using Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.DataModels;
 using Selnevel.VeinApp.Helper.DBHelper;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels {
@@ -283,7 +282,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels {
                 // with equal keys keep a fixed order. All keys use the same direction. A sort type
                 // not listed here leaves the view unsorted.
                 switch (PersonAddOnMain.CurrentDataModel.CurrentSortType) {
-                    case SortType.FaceDetectionOrder:
+                    case SortType.Name:
                         if (PersonAddOnMain.CurrentDataModel.CurrentSortOrder == SortOrder.Ascending) {
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FileDataFileName", ListSortDirection.Ascending));
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FaceId", ListSortDirection.Ascending));
@@ -292,7 +291,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels {
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FaceId", ListSortDirection.Descending));
                         }
                         break;
-                    case SortType.TakenDate:
+                    case SortType.Date:
                         if (PersonAddOnMain.CurrentDataModel.CurrentSortOrder == SortOrder.Ascending) {
                             ListCollectionView.SortDescriptions.Add(new SortDescription("TakenDate", ListSortDirection.Ascending));
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FileDataFileName", ListSortDirection.Ascending));
@@ -303,7 +302,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels {
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FaceId", ListSortDirection.Descending));
                         }
                         break;
-                    case SortType.FiletTypeTakenDate:
+                    case SortType.Extension:
                         if (PersonAddOnMain.CurrentDataModel.CurrentSortOrder == SortOrder.Ascending) {
                             ListCollectionView.SortDescriptions.Add(new SortDescription("FileDataExtension", ListSortDirection.Ascending));
                             ListCollectionView.SortDescriptions.Add(new SortDescription("TakenDate", ListSortDirection.Ascending));

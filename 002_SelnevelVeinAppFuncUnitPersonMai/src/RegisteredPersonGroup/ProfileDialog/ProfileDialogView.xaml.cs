@@ -8,7 +8,6 @@ using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.Utilities;
 using Naming = Selnevel.VeinApp.Common.CommonMessage.Naming;
 using System.Windows.Threading;
-using Selnevel.VeinApp.FuncUnit.Person.Main.Common.ThumbnailGroupViewer.RelationTypeListThumbnailGroupViewer;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDialog
 {

@@ -33,10 +33,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDia
         private Boolean isCalendarOpen;
         private DateTime selectedCalendarBirthday;
         /// <summary>
-        /// Static, so one value is shared by every instance of this dialog. It is false while a
-        /// birthday field is being edited and true again once the three fields agree.
+        /// False while a birthday field is being edited, true again once the three fields agree.
         /// </summary>
-        private static Boolean isRegister = true;
+        private Boolean isRegister = true;
         private ObservableCollection<ComboBoxItem> relationshipComboBoxItems;
 
         public PersonDataViewModel SelectedPersonDataViewModel
@@ -111,7 +110,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDia
                 this.selectedPersonFaceNo = value;
                 // Setting the number also reloads the thumbnail path and image from
                 // FaceList[number - 1].
-                this.OnPropertyChanged("CurrentPersonFaceNo");
+                this.OnPropertyChanged("SelectedPersonFaceNo");
 
                 if (this.selectedPersonDataViewModel != null)
                 {

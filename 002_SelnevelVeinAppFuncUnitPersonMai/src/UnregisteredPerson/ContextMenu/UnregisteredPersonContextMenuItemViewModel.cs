@@ -25,7 +25,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
         {
             get
             {
-                return this.PersonAddOnMain.CurrentDataModel;
+                return PersonAddOnMain.CurrentDataModel;
             }
         }
 

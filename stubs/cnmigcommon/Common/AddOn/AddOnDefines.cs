@@ -11,6 +11,8 @@ namespace Selnevel.VeinApp.Common.AddOn.Defines
         ControlView,
         BottomView,
         FileMenu,
+        WorkshopView,
+        ManipulationView,
     }
 
     /// <summary>

@@ -36,6 +36,14 @@ namespace Selnevel.VeinApp.Common.CommonClasses
         }
 
         /// <summary>
+        /// From this many items on, select all runs in the background behind a wait dialog.
+        /// </summary>
+        public static int BackGroundSelectAllCount
+        {
+            get { return 500; }
+        }
+
+        /// <summary>
         /// Gets a per-user data folder, with optional subfolders; the folder is not created.
         /// </summary>
         public static string GetLocalApplicationDataPath(FolderType type, string[] subFolders)

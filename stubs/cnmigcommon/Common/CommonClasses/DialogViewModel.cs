@@ -19,6 +19,11 @@ namespace Selnevel.VeinApp.Common.CommonClasses
         private Action closeWindow;
 
         /// <summary>
+        /// Backs WindowStyle without a WPF-typed field.
+        /// </summary>
+        private int windowStyle = (int)WindowStyle.SingleBorderWindow;
+
+        /// <summary>
         /// Backs Title.
         /// </summary>
         private string title;
@@ -35,6 +40,20 @@ namespace Selnevel.VeinApp.Common.CommonClasses
                 this.OnPropertyChanged("Title");
             }
         }
+
+        /// <summary>
+        /// The style of the dialog's window.
+        /// </summary>
+        public WindowStyle WindowStyle
+        {
+            get { return (WindowStyle)this.windowStyle; }
+            set { this.windowStyle = (int)value; }
+        }
+
+        /// <summary>
+        /// Whether the dialog's window may be transparent.
+        /// </summary>
+        public bool AllowsTransparency { get; set; }
 
         /// <summary>
         /// The result that the host hands back.
@@ -62,6 +81,8 @@ namespace Selnevel.VeinApp.Common.CommonClasses
                 ResizeMode = ResizeMode.NoResize,
                 WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner,
                 ShowInTaskbar = false,
+                WindowStyle = this.WindowStyle,
+                AllowsTransparency = this.AllowsTransparency,
             };
             window.SetBinding(Window.TitleProperty, new Binding("Title") { Source = this });
             window.Closing += (sender, e) => e.Cancel = !this.OnCanClosing();

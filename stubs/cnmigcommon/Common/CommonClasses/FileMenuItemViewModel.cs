@@ -7,7 +7,7 @@ namespace Selnevel.VeinApp.Common.CommonClasses
     /// <summary>
     /// One item of the host's file menu, or a separator.
     /// </summary>
-    public class FileMenuItemViewModel : ViewModelBase
+    public class FileMenuItemViewModel : UIElementViewModel
     {
         /// <summary>
         /// Backs IsChecked.

@@ -35,6 +35,16 @@ namespace Selnevel.VeinApp.Common.Defines
             PrmError,
             CommunicationError,
             OperationCanceled,
+            ArgumentError,
+            Undefined,
+            AddOnNotInitialized,
+            AddOnAlreadyInitialized,
+            AddOnInitializeFailed,
+            AddOnAlreadyMoved,
+            DatasIsInsufficient,
+            OutOfMemory,
+            DiskFull,
+            ApplicationFileError,
         }
 
         /// <summary>
@@ -64,6 +74,15 @@ namespace Selnevel.VeinApp.Common.Defines
         public static bool IsSuccess(uint code)
         {
             return (code & ErrorFlag) == 0;
+        }
+
+        /// <summary>
+        /// True for an error after which the program must end: memory, disk or its own files.
+        /// </summary>
+        public static bool IsShutdown(uint code)
+        {
+            Result result = GetResult(code);
+            return !IsSuccess(code) && (result == Result.OutOfMemory || result == Result.DiskFull || result == Result.ApplicationFileError);
         }
 
         /// <summary>

@@ -33,5 +33,10 @@ namespace Selnevel.VeinApp.Common.Interface
         /// The view.
         /// </summary>
         string ItemId { get; }
+
+        /// <summary>
+        /// The node below this one with an item id; null when there is none.
+        /// </summary>
+        ITreeItemInfo GetTreeItemFromChildren(string itemId);
     }
 }

@@ -101,6 +101,39 @@ namespace Selnevel.VeinApp.Common.Utilities
     public static class CommonBusinessProcess
     {
         /// <summary>
+        /// The longest name the user may give.
+        /// </summary>
+        private const int MaxNameLength = 64;
+
+        /// <summary>
+        /// Whether a name the user typed may be used: not blank and not too long.
+        /// </summary>
+        public static uint ValidateAddOnCommonName(string name)
+        {
+            string trimmed = TrimAddOnCommonName(name);
+            return string.IsNullOrEmpty(trimmed) || trimmed.Length > MaxNameLength
+                ? Defines.VAResultCode.Error(Defines.VAResultCode.Module.COMMON, Defines.VAResultCode.Result.PrmError)
+                : Defines.VAResultCode.Success(Defines.VAResultCode.Module.COMMON);
+        }
+
+        /// <summary>
+        /// A name without white space at either end.
+        /// </summary>
+        public static string TrimAddOnCommonName(string name)
+        {
+            return name == null ? null : name.Trim();
+        }
+
+        /// <summary>
+        /// Whether the program can show a file: a picture format it decodes.
+        /// </summary>
+        public static bool IsSupportFileEx(System.IO.FileInfo file)
+        {
+            string[] extensions = { ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".tif", ".tiff" };
+            return file != null && file.Exists && extensions.Contains(file.Extension.ToLowerInvariant());
+        }
+
+        /// <summary>
         /// A file name without trailing white space.
         /// </summary>
         public static string TrimFileName(string name)

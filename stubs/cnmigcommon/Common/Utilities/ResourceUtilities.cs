@@ -31,6 +31,44 @@ namespace Selnevel.VeinApp.Common.Utilities
         }
 
         /// <summary>
+        /// Merges dictionaries into another.
+        /// </summary>
+        public static void MergedResourceDictionary(ResourceDictionary target, ResourceDictionary[] dictionaries)
+        {
+            foreach (ResourceDictionary dictionary in dictionaries)
+            {
+                MergedResourceDictionary(target, dictionary);
+            }
+        }
+
+        /// <summary>
+        /// Takes merged dictionaries out again.
+        /// </summary>
+        public static void RemoveMergedResourceDictionary(ResourceDictionary target, ResourceDictionary[] dictionaries)
+        {
+            foreach (ResourceDictionary dictionary in dictionaries)
+            {
+                RemoveMergedResourceDictionary(target, dictionary);
+            }
+        }
+
+        /// <summary>
+        /// A resource of the application; null when it is missing or of another type.
+        /// </summary>
+        public static T TryFindResource<T>(object key) where T : class
+        {
+            return Application.Current == null ? null : Application.Current.TryFindResource(key) as T;
+        }
+
+        /// <summary>
+        /// A resource seen from an element; null when it is missing or of another type.
+        /// </summary>
+        public static T TryFindResource<T>(FrameworkElement element, object key) where T : class
+        {
+            return element == null ? TryFindResource<T>(key) : element.TryFindResource(key) as T;
+        }
+
+        /// <summary>
         /// Takes a merged dictionary out again.
         /// </summary>
         public static void RemoveMergedResourceDictionary(ResourceDictionary target, ResourceDictionary dictionary)

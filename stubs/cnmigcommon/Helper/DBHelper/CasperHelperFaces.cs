@@ -16,7 +16,7 @@ namespace Selnevel.VeinApp.Helper.DBHelper
     {
         /// <summary>
         /// Puts a face found in a photo into the store, in the given person or, for null, in a new
-        /// unnamed cluster of its own.
+        /// unnamed cluster of its own; for null, a photo that already holds a face keeps that one.
         /// </summary>
         public static FaceObject AddDetectedFace(string photoPath, DateTime takenDateTime, PersonObject cluster)
         {
@@ -28,6 +28,11 @@ namespace Selnevel.VeinApp.Helper.DBHelper
                 {
                     file = new FileObject { FileId = ++Store.LastId, FolderPath = Path.GetDirectoryName(fullPath), FileName = Path.GetFileName(fullPath), TakenDateTime = takenDateTime, CreateDateTime = DateTime.Now };
                     Store.Files.Add(file);
+                }
+                FaceObject known = cluster == null ? Store.Faces.FirstOrDefault(item => item.FileId == file.FileId) : null;
+                if (known != null)
+                {
+                    return known;
                 }
                 PersonObject person = cluster ?? NewPerson(string.Empty);
                 FaceObject face = new FaceObject { FaceId = ++Store.LastId, FileId = file.FileId };
@@ -151,6 +156,31 @@ namespace Selnevel.VeinApp.Helper.DBHelper
         public static bool LoadDetailInfo(IList<FileObject> files)
         {
             return files.All(file => File.Exists(Path.Combine(file.FolderPath, file.FileName)));
+        }
+
+        /// <summary>
+        /// The facts of a photo shown in the information panel; null when it is not in the store.
+        /// </summary>
+        public static FileInformation GetFileInformation(FileObject file)
+        {
+            lock (Sync)
+            {
+                if (file == null || !Store.Files.Contains(file))
+                {
+                    return null;
+                }
+                FileInfo info = new FileInfo(Path.Combine(file.FolderPath, file.FileName));
+                IEnumerable<string> names = Store.Faces.Where(face => face.FileId == file.FileId)
+                    .Select(face => Store.Persons.FirstOrDefault(person => person.PersonId == face.PersonId && person.PersonState == DBDefines.PersonStateNamed))
+                    .Where(person => person != null).Select(person => person.PersonName).Distinct();
+                return new FileInformation
+                {
+                    TakenDateTime = file.TakenDateTime,
+                    FileSize = info.Exists ? (info.Length + 1023) / 1024 : (long?)null,
+                    Rating = file.Rating,
+                    PersonName = string.Join(", ", names),
+                };
+            }
         }
 
         /// <summary>
@@ -371,6 +401,37 @@ namespace Selnevel.VeinApp.Helper.DBHelper
                 person.PrimaryFaceId = face.FaceId;
             }
         }
+    }
+
+    /// <summary>
+    /// The facts of a photo for the information panel.
+    /// </summary>
+    public class FileInformation
+    {
+        /// <summary>
+        /// When the photo was taken.
+        /// </summary>
+        public DateTime? TakenDateTime { get; set; }
+
+        /// <summary>
+        /// The file size in KB; null when the file is missing.
+        /// </summary>
+        public long? FileSize { get; set; }
+
+        /// <summary>
+        /// The rating, 0 to 5.
+        /// </summary>
+        public int Rating { get; set; }
+
+        /// <summary>
+        /// The event of the photo; the store keeps none.
+        /// </summary>
+        public string EventName { get; set; }
+
+        /// <summary>
+        /// The named persons in the photo.
+        /// </summary>
+        public string PersonName { get; set; }
     }
 
     /// <summary>

@@ -54,6 +54,62 @@ namespace Selnevel.VeinApp.Helper.SurveyWrapper
         }
 
         /// <summary>
+        /// Counter item: a person view shown.
+        /// </summary>
+        public string ItemNameLaunchPV
+        {
+            get { return "LaunchPV"; }
+        }
+
+        /// <summary>
+        /// Counter item: a person registered.
+        /// </summary>
+        public string ItemNameRegisterPS
+        {
+            get { return "RegisterPS"; }
+        }
+
+        /// <summary>
+        /// Counter item: a profile registered.
+        /// </summary>
+        public string ItemNameRegisterPF
+        {
+            get { return "RegisterPF"; }
+        }
+
+        /// <summary>
+        /// Counter items: a profile relationship set to son, daughter, grandson, granddaughter.
+        /// </summary>
+        public string ItemNameRegisterPfsn
+        {
+            get { return "RegisterPfsn"; }
+        }
+
+        /// <summary>
+        /// Counter item, see ItemNameRegisterPfsn.
+        /// </summary>
+        public string ItemNameRegisterPfdt
+        {
+            get { return "RegisterPfdt"; }
+        }
+
+        /// <summary>
+        /// Counter item, see ItemNameRegisterPfsn.
+        /// </summary>
+        public string ItemNameRegisterPfgsn
+        {
+            get { return "RegisterPfgsn"; }
+        }
+
+        /// <summary>
+        /// Counter item, see ItemNameRegisterPfsn.
+        /// </summary>
+        public string ItemNameRegisterPfgdt
+        {
+            get { return "RegisterPfgdt"; }
+        }
+
+        /// <summary>
         /// Starts the survey.
         /// </summary>
         public void Initialize()
