@@ -87,7 +87,7 @@ namespace Selnevel.VeinApp.Host
             this.treeList.ContextMenu.Items.Add(rename);
             this.treeList.ContextMenu.Items.Add(delete);
             this.treeList.DragOver += (sender, e) => e.Effects = this.DropOnNode(e, false);
-            this.treeList.Drop += (sender, e) => this.DropOnNode(e, true);
+            this.treeList.Drop += (sender, e) => e.Effects = this.DropOnNode(e, true);
             root.Children.Add(new Grid { Children = { this.viewPanel, this.interruptPanel } });
             this.Content = root;
             this.CommandBindings.Add(new CommandBinding(ApplicationCommands.Close, (sender, e) => this.Close()));
@@ -170,7 +170,8 @@ namespace Selnevel.VeinApp.Host
         }
 
         /// <summary>
-        /// Asks the add-on whether it takes the dragged data on the node under the mouse, and drops it there.
+        /// Asks the add-on whether it takes the dragged data on the node under the mouse, and drops
+        /// it there; returns the effect carried out.
         /// </summary>
         private DragDropEffects DropOnNode(DragEventArgs e, bool drop)
         {
@@ -182,10 +183,15 @@ namespace Selnevel.VeinApp.Host
                 return DragDropEffects.None;
             }
             DragDropEffects effects = this.addOn.CanExecuteDrop(target.ItemId, this.addOn.Name, sourceView, e.KeyStates, e.Data, e.AllowedEffects);
-            if (drop && effects != DragDropEffects.None && this.addOn.ExecuteDrop(target.ItemId, this.addOn.Name, sourceView, e.Data, effects))
+            if (!drop || effects == DragDropEffects.None)
             {
-                this.RefreshTree(null);
+                return effects;
             }
+            if (!this.addOn.ExecuteDrop(target.ItemId, this.addOn.Name, sourceView, e.Data, effects))
+            {
+                return DragDropEffects.None;
+            }
+            this.RefreshTree(null);
             return effects;
         }
 

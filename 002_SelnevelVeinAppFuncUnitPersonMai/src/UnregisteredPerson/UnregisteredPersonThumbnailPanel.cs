@@ -22,7 +22,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             if(Children.Count > 0)
             {
                 FrameworkElement child = Children[0] as FrameworkElement;
-                Image imageElement = Common.Utilities.ElementTreeUtilities.FindVisualChild<Image>(child);
+                Image imageElement = Common::Utilities.ElementTreeUtilities.FindVisualChild<Image>(child);
                 itemMargin = child.Margin;
                 height = child.Height;
                 // NaN never equals NaN, so this check is always false and the explicit Height is
@@ -60,9 +60,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                         child.Margin.Right + width - imageRightBottom.X, child.Margin.Bottom + height - imageRightBottom.Y);
 
                     width = actualWidth;
-                    // Height is taken from the width, so the box is square; for example a 40 by 30
-                    // image gets a 40 by 40 box.
-                    height = actualWidth;
+                    height = actualHeight;
                 }
             }
 

@@ -30,17 +30,17 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             {
                 ReleaseObjects();
             }
-            catch (Common.Exceptions.VAException)
+            catch (Common::Exceptions.VAException)
             {
                 throw;
             }
             catch (OutOfMemoryException ex)
             {
-                throw new Common.Exceptions.VAOutOfMemoryException(ex.Message, ex);
+                throw new Common::Exceptions.VAOutOfMemoryException(ex.Message, ex);
             }
             catch (Exception ex)
             {
-                throw new Common.Exceptions.VAUnknownException(ex.Message, ex);
+                throw new Common::Exceptions.VAUnknownException(ex.Message, ex);
             }
         }
 
@@ -100,11 +100,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             }
             catch (OutOfMemoryException ex)
             {
-                throw new Common.Exceptions.VAOutOfMemoryException(ex.Message, ex);
+                throw new Common::Exceptions.VAOutOfMemoryException(ex.Message, ex);
             }
             catch (Exception ex)
             {
-                throw new Common.Exceptions.VAUnknownException(ex.Message, ex);
+                throw new Common::Exceptions.VAUnknownException(ex.Message, ex);
             }
         }
     }

@@ -2271,9 +2271,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
           dropTarget = (PersonViewType)param.GetData("DropTarget");
         }
 
-        // A known drop target means the items left this view, so they are only removed here. None
-        // means a drop inside this view, which rebuilds the whole model from the database.
-        if (dropTarget != PersonViewType.None)
+        // No drop target means the items left this view, so they are only removed here. The viewer
+        // sets DropTarget for a drop inside this view, which rebuilds the whole model from the database.
+        if (dropTarget == PersonViewType.None)
         {
           //drop target is out of this veiw, doing only delete process.
           ExecuteAfterDragCommandToOtherView(dataContext);

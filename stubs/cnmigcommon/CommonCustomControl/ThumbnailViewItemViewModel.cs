@@ -1,11 +1,15 @@
 // Stand-in for the host's thumbnail list: the item view model and the list control.
+using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Media;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.CommonCustomControl.DataModel;
+using Selnevel.VeinApp.CommonCustomControl.ViewModel;
 
 namespace Selnevel.VeinApp.CommonCustomControl.ViewModel
 {
@@ -298,7 +302,13 @@ namespace Selnevel.VeinApp.CommonCustomControl.CommonControl
     public class CommonThumbnailListViewViewer : ListBox
     {
         /// <summary>
-        /// Sets up the wrapping panel and the selection binding.
+        /// Backs SelectedItemChangedCommand.
+        /// </summary>
+        public static readonly DependencyProperty SelectedItemChangedCommandProperty =
+            DependencyProperty.Register("SelectedItemChangedCommand", typeof(ICommand), typeof(CommonThumbnailListViewViewer));
+
+        /// <summary>
+        /// Sets up the wrapping panel, the selection binding and select-all.
         /// </summary>
         public CommonThumbnailListViewViewer()
         {
@@ -308,12 +318,27 @@ namespace Selnevel.VeinApp.CommonCustomControl.CommonControl
             Style style = new Style(typeof(ListBoxItem));
             style.Setters.Add(new Setter(ListBoxItem.IsSelectedProperty, new Binding("IsSelected") { Mode = BindingMode.TwoWay }));
             this.ItemContainerStyle = style;
+            this.CommandBindings.Add(new CommandBinding(ApplicationCommands.SelectAll, (sender, e) =>
+            {
+                this.SelectAllItem();
+                e.Handled = true;
+            }));
+        }
+
+        /// <summary>
+        /// Run after each selection change with the selected items and the current item (the
+        /// item with the keyboard focus, else the last one added; null when there is none).
+        /// </summary>
+        public ICommand SelectedItemChangedCommand
+        {
+            get { return (ICommand)this.GetValue(SelectedItemChangedCommandProperty); }
+            set { this.SetValue(SelectedItemChangedCommandProperty, value); }
         }
 
         /// <summary>
         /// The panel that holds the thumbnails; null before the template is applied.
         /// </summary>
-        public Panel CommonPanel
+        public System.Windows.Controls.Panel CommonPanel
         {
             get { return FindItemsHost(this); }
         }
@@ -341,14 +366,78 @@ namespace Selnevel.VeinApp.CommonCustomControl.CommonControl
         }
 
         /// <summary>
+        /// Ctrl+A (ApplicationCommands.SelectAll): selects every thumbnail.
+        /// </summary>
+        protected virtual void SelectAllItem()
+        {
+            this.SelectAll();
+        }
+
+        /// <summary>
+        /// Marks the current item as the focused one and runs SelectedItemChangedCommand.
+        /// </summary>
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            object current = null;
+            DependencyObject focused = Keyboard.FocusedElement as DependencyObject;
+            DependencyObject container = focused == null ? null : ItemsControl.ContainerFromElement(this, focused);
+            if (container != null)
+            {
+                current = this.ItemContainerGenerator.ItemFromContainer(container);
+            }
+            if (!this.SelectedItems.Contains(current))
+            {
+                current = e.AddedItems.Count > 0 ? e.AddedItems[e.AddedItems.Count - 1] : null;
+            }
+
+            ThumbnailViewItemViewModel currentItem = current as ThumbnailViewItemViewModel;
+            if (currentItem != null && !currentItem.IsFocused)
+            {
+                foreach (object item in this.Items)
+                {
+                    ThumbnailViewItemViewModel thumbnail = item as ThumbnailViewItemViewModel;
+                    if (thumbnail != null && thumbnail.IsFocused)
+                    {
+                        thumbnail.IsFocused = false;
+                    }
+                }
+                currentItem.IsFocused = true;
+            }
+
+            Tuple<IList, object> parameter = Tuple.Create((IList)new ArrayList(this.SelectedItems), current);
+            ICommand command = this.SelectedItemChangedCommand;
+            if (command != null && command.CanExecute(parameter))
+            {
+                command.Execute(parameter);
+            }
+        }
+
+        /// <summary>
+        /// The thumbnails are CommonThumbnailListViewItems.
+        /// </summary>
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new CommonThumbnailListViewItem();
+        }
+
+        /// <summary>
+        /// Whether an item is its own container.
+        /// </summary>
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is CommonThumbnailListViewItem;
+        }
+
+        /// <summary>
         /// Finds the items host panel below an element.
         /// </summary>
-        private static Panel FindItemsHost(DependencyObject parent)
+        private static System.Windows.Controls.Panel FindItemsHost(DependencyObject parent)
         {
             for (int index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(parent, index);
-                Panel panel = child as Panel;
+                System.Windows.Controls.Panel panel = child as System.Windows.Controls.Panel;
                 if (panel != null && panel.IsItemsHost)
                 {
                     return panel;
@@ -361,5 +450,12 @@ namespace Selnevel.VeinApp.CommonCustomControl.CommonControl
             }
             return null;
         }
+    }
+
+    /// <summary>
+    /// The container of one thumbnail.
+    /// </summary>
+    public class CommonThumbnailListViewItem : ListViewItem
+    {
     }
 }

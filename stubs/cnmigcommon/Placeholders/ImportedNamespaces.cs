@@ -200,3 +200,23 @@ namespace Selnevel.VeinApp.Imaging.Public
     {
     }
 }
+
+namespace Selnevel.VeinApp.Common.Conversion
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Selnevel.VeinApp.CommonCustomControl.Panel
+{
+    /// <summary>
+    /// Marks a host namespace that the units import.
+    /// </summary>
+    internal static class NamespaceMarker
+    {
+    }
+}

@@ -1,13 +1,9 @@
 using System;
 
 using System.Windows.Documents;
-using PersonAddOnMain = Selnevel.VeinApp.AddOn.Person.Main;
 using PersonVAEditBox = Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox;
 using PersonCommon = Selnevel.VeinApp.FuncUnit.Person.Main.Common;
-using ControlCommon = Selnevel.VeinApp.Shared.Control.Common;
 
-using PersonAddOnCommon = Selnevel.VeinApp.AddOn.Person.Main.Common;
-using PersonEvents = Selnevel.VeinApp.AddOn.Person.Main.Common.Events;
 using Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox;
 using System.Windows.Media;
 using System.Windows.Controls;
@@ -16,7 +12,6 @@ using System.Windows.Data;
 using System.Windows;
 using Selnevel.VeinApp.Common;
 using Selnevel.VeinApp.Common.Exceptions;
-using Selnevel.VeinApp.AddOn.Person.Main;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
 {

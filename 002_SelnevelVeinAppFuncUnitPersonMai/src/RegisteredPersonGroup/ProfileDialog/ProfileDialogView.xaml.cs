@@ -6,7 +6,6 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
 using Selnevel.VeinApp.Helper;
 using Selnevel.VeinApp.Common.CommonClasses;
 using Selnevel.VeinApp.Common.Utilities;
-using Naming = Selnevel.VeinApp.Common.CommonMessage.Naming;
 using System.Windows.Threading;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDialog

@@ -45,9 +45,28 @@ namespace Selnevel.VeinApp.Common.CommonClasses
         }
 
         /// <summary>
-        /// Raised when CanExecute may have changed.
+        /// Backs CanExecuteChanged for CallCanExecuteChanged.
         /// </summary>
-        public event EventHandler CanExecuteChanged;
+        private EventHandler canExecuteChanged;
+
+        /// <summary>
+        /// Raised when CanExecute may answer otherwise: by CallCanExecuteChanged and whenever WPF
+        /// requeries its commands.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                this.canExecuteChanged += value;
+                CommandManager.RequerySuggested += value;
+            }
+
+            remove
+            {
+                this.canExecuteChanged -= value;
+                CommandManager.RequerySuggested -= value;
+            }
+        }
 
         /// <summary>
         /// Whether the command may run.
@@ -70,7 +89,7 @@ namespace Selnevel.VeinApp.Common.CommonClasses
         /// </summary>
         public void CallCanExecuteChanged()
         {
-            this.CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            this.canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
