@@ -217,7 +217,7 @@ namespace Selnevel.VeinApp.Host
         }
 
         /// <summary>
-        /// Moves to a view of the add-on: Leave, PreProcess, CreateView, then Enter. An error from
+        /// Moves to a view of the add-on: Leave, DestroyView, PreProcess, CreateView, then Enter. An error from
         /// PreProcess ends the move there.
         /// </summary>
         public bool ShowView(string viewName)
@@ -226,6 +226,10 @@ namespace Selnevel.VeinApp.Host
             if (previous != null && this.addOn.Leave != null)
             {
                 this.addOn.Leave(previous, this.addOn.Name, viewName);
+            }
+            if (previous != null && this.addOn.DestroyView != null)
+            {
+                this.addOn.DestroyView(previous);
             }
             if (this.addOn.PreProcess != null && !VAResultCode.IsSuccess(this.addOn.PreProcess(previous == null ? null : this.addOn.Name, previous, viewName)))
             {

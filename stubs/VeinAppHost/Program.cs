@@ -78,6 +78,11 @@ namespace Selnevel.VeinApp.Host
         public Func<CommandAnalyzer, uint> ExecuteCommandLine { get; set; }
 
         /// <summary>
+        /// DestroyView(view), called after Leave, or null.
+        /// </summary>
+        public Func<string, uint> DestroyView { get; set; }
+
+        /// <summary>
         /// CreateDetailView(owner, out views), or null.
         /// </summary>
         public CreateDetailViewHandler CreateDetailView { get; set; }
@@ -217,6 +222,7 @@ namespace Selnevel.VeinApp.Host
                         Uninitialize = person.Uninitialize,
                         Enter = person.Enter,
                         Leave = person.Leave,
+                        DestroyView = person.DestroyView,
                         CreateDetailView = person.CreateDetailView,
                         DestroyDetailView = person.DestroyDetailView,
                         GetChildren = person.GetChildren,
