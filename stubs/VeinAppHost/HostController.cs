@@ -105,10 +105,10 @@ namespace Selnevel.VeinApp.Host
                 case "UpdateTreeNode":
                 case "StartProgressAnimation":
                 case "EndProgressAnimation":
-                    this.window.RefreshTree(null);
+                    this.window.RefreshTree(null, null);
                     break;
                 case "ChangeTopNodeName":
-                    this.window.RefreshTree((string)param.InParams[2].Item2);
+                    this.window.RefreshTree((string)param.InParams[1].Item2, (string)param.InParams[2].Item2);
                     break;
                 case "ChangeDetailView":
                     param.OutParam = this.window.ShowDetailView(true) ? Success() : Error();

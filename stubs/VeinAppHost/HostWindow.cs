@@ -81,7 +81,7 @@ namespace Selnevel.VeinApp.Host
                 TreeItem item = this.treeList.SelectedItem as TreeItem;
                 if (item != null && this.addOn.DeleteChild != null && this.addOn.DeleteChild(item.ItemId))
                 {
-                    this.RefreshTree(null);
+                    this.RefreshTree(null, null);
                 }
             };
             this.treeList.ContextMenu.Items.Add(rename);
@@ -123,14 +123,14 @@ namespace Selnevel.VeinApp.Host
         public List<TreeItem> TreeItems { get; } = new List<TreeItem>();
 
         /// <summary>
-        /// Rebuilds the tree from the add-on; a caption renames the node of the current view.
+        /// Rebuilds the tree from the add-on; a caption renames the root node with that item id.
         /// </summary>
-        public void RefreshTree(string caption)
+        public void RefreshTree(string itemId, string caption)
         {
             Dictionary<string, string> captions = this.TreeItems.ToDictionary(item => item.ItemId, item => item.Caption);
-            if (caption != null && this.currentView != null)
+            if (itemId != null)
             {
-                captions[this.currentView.Split('/')[0]] = caption;
+                captions[itemId] = caption;
             }
             this.TreeItems.Clear();
             List<TreeItem> flat = new List<TreeItem>();
@@ -165,7 +165,7 @@ namespace Selnevel.VeinApp.Host
             string caption;
             if (input.ShowDialog() == true && this.addOn.RenameChild(item.ItemId, text.Text, out caption))
             {
-                this.RefreshTree(null);
+                this.RefreshTree(null, null);
             }
         }
 
@@ -191,7 +191,7 @@ namespace Selnevel.VeinApp.Host
             {
                 return DragDropEffects.None;
             }
-            this.RefreshTree(null);
+            this.RefreshTree(null, null);
             return effects;
         }
 
@@ -251,7 +251,7 @@ namespace Selnevel.VeinApp.Host
             {
                 this.addOn.Enter(previous == null ? null : this.addOn.Name, previous, viewName);
             }
-            this.RefreshTree(null);
+            this.RefreshTree(null, null);
             return true;
         }
 
