@@ -74,7 +74,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         }
 
         /// <summary>
-        /// Asks before unsaved frames are left behind; No keeps the view.
+        /// Asks before unsaved frames are left behind; No keeps the view, else the movie pauses.
         /// </summary>
         public override uint Leave(string viewName, string currentAddOnName, string currentViewName)
         {
@@ -83,6 +83,10 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                 && MessageBox.Show(movie.OwnerWindow, Properties.Resources.UnsavedFramesMessage, movie.OwnerWindow.Title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
             {
                 return VAResultCode.Error(VAResultCode.Module.AddOn, VAResultCode.Result.NoComplete);
+            }
+            if (movie.ControlWindow != null)
+            {
+                movie.ControlWindow.ExecutePause();
             }
             return VAResultCode.Success(VAResultCode.Module.AddOn);
         }

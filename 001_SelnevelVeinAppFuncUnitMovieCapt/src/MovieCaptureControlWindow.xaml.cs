@@ -54,14 +54,13 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         }
 
         /// <summary>
-        /// The user's close only hides the window; the unit closes it.
+        /// The user's close keeps the window shown; the unit closes it.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (!this.isClosing)
             {
                 e.Cancel = true;
-                this.Hide();
             }
         }
 

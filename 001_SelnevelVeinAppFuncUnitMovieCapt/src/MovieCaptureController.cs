@@ -115,7 +115,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         }
 
         /// <summary>
-        /// Ends the session: bindings, window, settings and frame files.
+        /// Ends the session: bindings, window and player, settings and frame files.
         /// </summary>
         public void Uninitialize()
         {
@@ -132,6 +132,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
             if (this.ControlWindow != null)
             {
                 this.ControlWindow.Close();
+                this.OwnerView.MovieModeView.MovieView.Player.Close();
             }
             this.SettingsManager.Save();
             Common.Utilities.FileUtilities.DeleteDirectories(this.TempFolderPath);
@@ -230,7 +231,8 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         }
 
         /// <summary>
-        /// Follows a selection change: the detail button, the corrected frame or the synthesis.
+        /// Follows a selection change: the mode buttons, the corrected frame or the synthesis; shows
+        /// what it throws.
         /// </summary>
         internal void OnSelectionChanged()
         {
@@ -238,23 +240,36 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
             {
                 return;
             }
-            MovieCaptureImage focused = this.FocusedImage;
-            switch (this.OwnerView.ViewMode)
+            try
             {
-                case EnumViewMode.Movie:
-                    VAButton detail = this.ControlView.ButtonAreaRight.Content as VAButton;
-                    if (detail != null)
-                    {
-                        detail.IsEnabled = this.OwnerView.ThumbnailListBox.SelectedItems.Count > 0;
-                    }
-                    break;
-                case EnumViewMode.Corrected:
-                    this.ShowCorrected(focused);
-                    break;
-                case EnumViewMode.MultiSynth:
-                    List<BitmapSource> frames = this.SelectedImages.Select(image => image.LoadFrame()).Where(frame => frame != null).ToList();
-                    this.OwnerView.MultiSynthModeView.CorrectedView.Source = FrameCorrectionEngine.Synthesize(frames);
-                    break;
+                MovieCaptureImage focused = this.FocusedImage;
+                switch (this.OwnerView.ViewMode)
+                {
+                    case EnumViewMode.Movie:
+                        VAButton detail = this.ControlView.ButtonAreaRight.Content as VAButton;
+                        if (detail != null)
+                        {
+                            detail.IsEnabled = this.OwnerView.ThumbnailListBox.SelectedItems.Count > 0;
+                        }
+                        break;
+                    case EnumViewMode.Corrected:
+                        // Correct and Compare stand in the two button areas; a selected frame enables them again.
+                        if (this.OwnerView.ThumbnailListBox.SelectedItems.Count > 0)
+                        {
+                            ((UIElement)this.ControlView.ButtonAreaLeft.Content).IsEnabled = true;
+                            ((UIElement)this.ControlView.ButtonAreaRight.Content).IsEnabled = true;
+                        }
+                        this.ShowCorrected(focused);
+                        break;
+                    case EnumViewMode.MultiSynth:
+                        List<BitmapSource> frames = this.SelectedImages.Select(image => image.LoadFrame()).Where(frame => frame != null).ToList();
+                        this.OwnerView.MultiSynthModeView.CorrectedView.Source = FrameCorrectionEngine.Synthesize(frames);
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageUtility.ShowExceptionMessage(ex);
             }
         }
 

@@ -217,8 +217,8 @@ namespace Selnevel.VeinApp.Host
         }
 
         /// <summary>
-        /// Moves to a view of the add-on: Leave, DestroyView, PreProcess, CreateView, then Enter. An error from
-        /// PreProcess ends the move there.
+        /// Moves to a view of the add-on: Leave, DestroyView, PreProcess, CreateView, then Enter before
+        /// the new views are entered. An error from PreProcess ends the move there.
         /// </summary>
         public bool ShowView(string viewName)
         {
@@ -246,11 +246,11 @@ namespace Selnevel.VeinApp.Host
             }
             this.views = created;
             this.currentView = viewName;
-            this.Place(created, true);
             if (this.addOn.Enter != null)
             {
                 this.addOn.Enter(previous == null ? null : this.addOn.Name, previous, viewName);
             }
+            this.Place(created, true);
             this.RefreshTree(null, null);
             return true;
         }

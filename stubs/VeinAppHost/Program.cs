@@ -143,7 +143,8 @@ namespace Selnevel.VeinApp.Host
                 Console.Error.WriteLine("       VeinAppHost Person [RegisteredPersonGroup[/id]|UnregisteredPerson|ExclusionPerson] [photo ...]");
                 return 2;
             }
-            List<string> rest = args.Skip(1).ToList();
+            // The host hands its units full paths.
+            List<string> rest = args.Skip(1).Select(arg => System.IO.File.Exists(arg) ? System.IO.Path.GetFullPath(arg) : arg).ToList();
             string viewName = addOn.ViewNames.Contains((rest.FirstOrDefault() ?? string.Empty).Split('/')[0]) ? rest[0] : addOn.ViewNames[0];
             rest.Remove(viewName);
             if (addOn.Name == "Person")

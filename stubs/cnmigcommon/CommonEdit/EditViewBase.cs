@@ -58,7 +58,8 @@ namespace Selnevel.VeinApp.FuncUnit.CommonEdit
         public DataManagerBase DataManager { get; set; }
 
         /// <summary>
-        /// Opens a new project on the photos that the host hands in and builds the view.
+        /// Opens a new project on the photos that the host hands in, with the unit's template, and
+        /// builds the view.
         /// </summary>
         public bool Initialize()
         {
@@ -71,6 +72,14 @@ namespace Selnevel.VeinApp.FuncUnit.CommonEdit
             this.accessor.BaseUnitController.RequestProcess(request);
             string name = this.unitResource.GetString("NewProjectName");
             string folder = Path.Combine(ApplicationEnvironment.GetLocalApplicationDataPath(ApplicationEnvironment.FolderType.AddOn, new[] { "Projects" }), name);
+            // The unit's template, when the program holds one in AddOn/<unit>/template, goes into the project.
+            string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddOn", this.accessor.GetType().Assembly.GetName().Name, "template");
+            foreach (string file in Directory.Exists(template) ? Directory.GetFiles(template, "*", SearchOption.AllDirectories) : new string[0])
+            {
+                string target = Path.Combine(folder, "template", file.Substring(template.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
             ProjectManager project = new ProjectManager(folder, request.OutParam as IList<string> ?? new List<string>());
             if (!this.DataManager.Initialize(this.accessor, project))
             {

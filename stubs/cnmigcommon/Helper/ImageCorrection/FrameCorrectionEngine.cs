@@ -1,6 +1,7 @@
-// Stand-in for the host's imaging engine that corrects movie frames and synthesizes several
-// frames into one. The engine is not rebuilt: correction keeps the frame as it is, synthesis
-// averages the frames, and the difference is the per-pixel distance of two frames.
+// Plain stand-in for the host's imaging engine that corrects movie frames and synthesizes several
+// frames into one. The engine is not rebuilt: correction is a plain normalization (each colour
+// channel stretched from its own minimum and maximum to the full range), synthesis averages the
+// frames, and the difference is the per-pixel distance of two frames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,11 +16,26 @@ namespace Selnevel.VeinApp.Helper.ImageCorrection
     public static class FrameCorrectionEngine
     {
         /// <summary>
-        /// The corrected (normalized) frame.
+        /// The corrected (normalized) frame: each colour channel stretched from its own minimum and
+        /// maximum to the full range.
         /// </summary>
         public static BitmapSource Correct(BitmapSource frame)
         {
-            return frame;
+            byte[] pixels = Pixels(frame);
+            for (int channel = 0; channel < 3; channel++)
+            {
+                int min = 255, max = 0;
+                for (int index = channel; index < pixels.Length; index += 4)
+                {
+                    min = Math.Min(min, pixels[index]);
+                    max = Math.Max(max, pixels[index]);
+                }
+                for (int index = channel; index < pixels.Length && max > min; index += 4)
+                {
+                    pixels[index] = (byte)((pixels[index] - min) * 255 / (max - min));
+                }
+            }
+            return Create(frame, pixels);
         }
 
         /// <summary>
