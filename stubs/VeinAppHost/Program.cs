@@ -147,14 +147,6 @@ namespace Selnevel.VeinApp.Host
             List<string> rest = args.Skip(1).Select(arg => System.IO.File.Exists(arg) ? System.IO.Path.GetFullPath(arg) : arg).ToList();
             string viewName = addOn.ViewNames.Contains((rest.FirstOrDefault() ?? string.Empty).Split('/')[0]) ? rest[0] : addOn.ViewNames[0];
             rest.Remove(viewName);
-            if (addOn.Name == "Person")
-            {
-                // The face engine is not here: each photo named becomes a face of its own unnamed cluster.
-                foreach (string photo in rest)
-                {
-                    Helper.DBHelper.CasperHelper.AddDetectedFace(photo, System.IO.File.GetLastWriteTime(photo), null);
-                }
-            }
 
             Application application = new Application { ShutdownMode = ShutdownMode.OnMainWindowClose };
             application.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/VeinAppHost;component/HostResources.xaml") });
@@ -173,6 +165,11 @@ namespace Selnevel.VeinApp.Host
                 // Views are created once the window is on screen, so add-on dialogs have an owner.
                 window.ContentRendered -= start;
                 window.ShowView(viewName);
+                if (addOn.Name == "Person")
+                {
+                    // The face engine stand-in registers the photos named, each a face of its own unnamed cluster.
+                    Helper.DBHelper.CasperHelper.RegisterInBackground(rest);
+                }
                 if (addOn.ExecuteCommandLine != null && rest.Contains("-f"))
                 {
                     addOn.ExecuteCommandLine(new CommandAnalyzer(rest));
@@ -214,6 +211,7 @@ namespace Selnevel.VeinApp.Host
                     };
                 case "Person":
                     FuncUnit.Person.Main.PersonAddOnMain person = new FuncUnit.Person.Main.PersonAddOnMain();
+                    Helper.DBHelper.CasperHelper.DatabaseEvent += person.DatabaseEventNotify;
                     return new AddOn
                     {
                         Name = unit,

@@ -71,6 +71,7 @@ namespace Selnevel.VeinApp.Helper.DBHelper
             lock (Sync)
             {
                 stopCount = Math.Max(0, stopCount - 1);
+                System.Threading.Monitor.PulseAll(Sync);
             }
         }
 

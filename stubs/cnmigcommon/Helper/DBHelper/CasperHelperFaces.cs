@@ -23,7 +23,7 @@ namespace Selnevel.VeinApp.Helper.DBHelper
             lock (Sync)
             {
                 string fullPath = Path.GetFullPath(photoPath);
-                FileObject file = Store.Files.FirstOrDefault(item => string.Equals(Path.Combine(item.FolderPath, item.FileName), fullPath, StringComparison.OrdinalIgnoreCase));
+                FileObject file = FindFile(fullPath);
                 if (file == null)
                 {
                     file = new FileObject { FileId = ++Store.LastId, FolderPath = Path.GetDirectoryName(fullPath), FileName = Path.GetFileName(fullPath), TakenDateTime = takenDateTime, CreateDateTime = DateTime.Now };
