@@ -377,6 +377,25 @@ namespace Selnevel.VeinApp.Helper.DBHelper
         }
 
         /// <summary>
+        /// Gives a person whose primary face left it another one, or takes it out of the store when
+        /// it has no face left; true when it stays.
+        /// </summary>
+        private static bool KeepPrimaryFace(PersonObject person)
+        {
+            FaceObject next = Store.Faces.FirstOrDefault(item => item.PersonId == person.PersonId);
+            if (next == null)
+            {
+                Store.Persons.Remove(person);
+                return false;
+            }
+            if (!Store.Faces.Any(item => item.FaceId == person.PrimaryFaceId && item.PersonId == person.PersonId))
+            {
+                person.PrimaryFaceId = next.FaceId;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Moves a face to a person. The person it leaves gets another primary face, or goes away
         /// when it has none left; a person without a primary face gets this one.
         /// </summary>
@@ -386,15 +405,7 @@ namespace Selnevel.VeinApp.Helper.DBHelper
             face.PersonId = person.PersonId;
             if (old != null && old != person && old.PrimaryFaceId == face.FaceId)
             {
-                FaceObject next = Store.Faces.FirstOrDefault(item => item.PersonId == old.PersonId);
-                if (next == null)
-                {
-                    Store.Persons.Remove(old);
-                }
-                else
-                {
-                    old.PrimaryFaceId = next.FaceId;
-                }
+                KeepPrimaryFace(old);
             }
             if (!Store.Faces.Any(item => item.PersonId == person.PersonId && item.FaceId == person.PrimaryFaceId))
             {

@@ -116,18 +116,7 @@ namespace Selnevel.VeinApp.Helper.DBHelper
                 Store.Faces.RemoveAll(removed.RemovedFaceObjects.Contains);
                 foreach (PersonObject person in Store.Persons.Where(person => removed.RemovedFaceObjects.Any(face => face.PersonId == person.PersonId)).ToList())
                 {
-                    FaceObject next = Store.Faces.FirstOrDefault(face => face.PersonId == person.PersonId);
-                    if (next == null)
-                    {
-                        Store.Persons.Remove(person);
-                        removed.RemovedPersonObjects.Add(person);
-                        continue;
-                    }
-                    if (removed.RemovedFaceObjects.Any(face => face.FaceId == person.PrimaryFaceId))
-                    {
-                        person.PrimaryFaceId = next.FaceId;
-                    }
-                    removed.UpdatedPersonObjects.Add(person);
+                    (KeepPrimaryFace(person) ? removed.UpdatedPersonObjects : removed.RemovedPersonObjects).Add(person);
                 }
                 Save();
             }
