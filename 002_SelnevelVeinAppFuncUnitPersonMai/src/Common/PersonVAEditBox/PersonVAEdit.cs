@@ -246,11 +246,17 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
                         "DependencyObject is not PersonVAEditBox.");
                 }
 
-                // While a candidate is being picked (isCandidatePersonChecked), edit-state changes
-                // are ignored completely, so neither the cancel path nor the rename path runs and
-                // the candidate registration alone decides the outcome.
+                // While a candidate is being picked (isCandidatePersonChecked), the next edit-state
+                // change runs neither the cancel path nor the rename path, so the candidate
+                // registration alone decides the outcome; the flag is then cleared and, when edit
+                // mode is left, the adorner is removed.
                 if (vaEditControl.isCandidatePersonChecked)
                 {
+                    vaEditControl.isCandidatePersonChecked = false;
+                    if (!(bool)e.NewValue)
+                    {
+                        vaEditControl.UnInitializeAdorner();
+                    }
                     return;
                 }
 
@@ -692,7 +698,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
         /// <summary>
         /// Set when a candidate is chosen with Enter or the mouse; while it is true,
         /// IsEditingChanged and focus-loss commits do nothing, so the candidate registration is not
-        /// overwritten by a plain rename. Nothing shown here sets it back to false.
+        /// overwritten by a plain rename. The next IsEditing change sets it back to false.
         /// </summary>
         bool isCandidatePersonChecked;
 
