@@ -1971,6 +1971,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                     }
                     catch (Exception)
                     {
+                        worker.Result = false;
                     }
                     finally
                     {
@@ -2089,6 +2090,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                     }
                     catch (Exception)
                     {
+                        worker.Result = false;
                     }
                     finally
                     {
@@ -2262,6 +2264,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                     }
                     catch (Exception)
                     {
+                        worker.Result = false;
                     }
                     finally
                     {
@@ -2473,6 +2476,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                     }
                     catch (Exception)
                     {
+                        worker.Result = false;
                     }
                     finally
                     {
