@@ -388,9 +388,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
 
         private Cell GetLastItemPosition()
         {
-            // Scans the bottom row from column 0 only, so it returns a cell in column 0 or the row
-            // above.
-            var position = FindLeft(_rowsCount - 1, 0);
+            // Scans the bottom row leftward from its last column, continuing in the rows above
+            // when the bottom row is empty.
+            var position = FindLeft(_rowsCount - 1, _columnsCount - 1);
 
             if (position == null)
             {
@@ -454,7 +454,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 }
             }
 
-            if (row == _rowsCount - 1)
+            if (row >= _rowsCount - 1)
             {
                 return null;
             }
