@@ -1376,6 +1376,16 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 throw new InvalidOperationException("DataContext is not RegisteredPersonViewController.");
             }
 
+            PersonDataViewModel currentPerson = viewController.PersonDataViewModelList[0];
+            foreach (PersonDataViewModel person in viewController.PersonDataViewModelList)
+            {
+                if (person.ThumbnailViewItemViewModels.IndexOf(currentItem) != -1)
+                {
+                    currentPerson = person;
+                    break;
+                }
+            }
+
             var lastIndex = 0;
             if (lastSelectedItem != null)
             {
@@ -1386,17 +1396,17 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                     return;
                 }
 
-                // Ranges are indexed only within the first person's thumbnails. If either the
-                // anchor or the clicked face is not in that list, nothing changes. With no anchor
+                // Ranges are indexed within the thumbnails of the clicked face's person. If the
+                // anchor is not in that list, nothing changes. With no anchor
                 // the range starts at index 0.
-                lastIndex = viewController.PersonDataViewModelList[0].ThumbnailViewItemViewModels.IndexOf(lastSelected);
+                lastIndex = currentPerson.ThumbnailViewItemViewModels.IndexOf(lastSelected);
                 if (lastIndex == -1)
                 {
                     return;
                 }
             }
 
-            var currentIndex = viewController.PersonDataViewModelList[0].ThumbnailViewItemViewModels.IndexOf(currentItem);
+            var currentIndex = currentPerson.ThumbnailViewItemViewModels.IndexOf(currentItem);
             if (currentIndex == -1)
             {
                 return;
@@ -1424,12 +1434,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
 
             for (var i = includedMinIndex; i <= includedMaxIndex; i++)
             {
-                clickedList.Add(viewController.PersonDataViewModelList[0].ThumbnailViewItemViewModels[i] as FaceDataViewModel);
+                clickedList.Add(currentPerson.ThumbnailViewItemViewModels[i] as FaceDataViewModel);
             }
 
             IList<FaceDataViewModel> itemList = new List<FaceDataViewModel>();
 
-            foreach (FaceDataViewModel item in viewController.PersonDataViewModelList[0].ThumbnailViewItemViewModels)
+            foreach (FaceDataViewModel item in currentPerson.ThumbnailViewItemViewModels)
             {
                 var faceDataViewModel = item;
                 var isSelectedToBe = false;
@@ -1539,8 +1549,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             PersonDataViewModel focusedPerson = null;
             FaceDataViewModel focusedItem = null;
 
-            // The outer loop does not stop when the focused face is found, so focusedPerson always
-            // ends as the last person in the list.
+            // The outer loop stops at the person that holds the focused face.
             foreach (var person in viewController.PersonDataViewModelList)
             {
                 focusedPerson = person;
@@ -1551,6 +1560,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                         focusedItem = item;
                         break;
                     }
+                }
+                if (focusedItem != null)
+                {
+                    break;
                 }
             }
 
@@ -1739,10 +1752,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             var lastItemIndexInSecondLastRow = lastItemIndex - childrenPerRow;
 
             var isSameRow = false;
-            // For example, with 10 faces and 4 per row, the last row starts at 10 - 10 % 4 = 8, so
+            // For example, with 10 faces and 4 per row, the last row starts at 9 - 9 % 4 = 8, so
             // faces 8 and 9 stay put. Faces 6 and 7 have no face directly below them and jump to
             // the last face, 9.
-            if (currentItemIndex >= (lastItemIndex - (lastItemIndex % childrenPerRow)))
+            if (currentItemIndex >= ((lastItemIndex - 1) - ((lastItemIndex - 1) % childrenPerRow)))
             {
                 isSameRow = true;
             }
