@@ -379,7 +379,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
         /// <returns>座標値</returns>
         private Cell GetLastItemPosition()
         {
-            Cell? position = this.FindLeft(this._rowsCount - 1, 0);
+            Cell? position = this.FindLeft(this._rowsCount - 1, this._columnsCount - 1);
             if (!position.HasValue)
             {
                 return new Cell(0, 0);
@@ -446,7 +446,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
                 }
             }
 
-            if (row == this._rowsCount - 1)
+            if (row >= this._rowsCount - 1)
             {
                 return null;
             }
