@@ -498,7 +498,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                         {
                             PersonDataViewModel dataviewModel = textBlock.DataContext as PersonDataViewModel;
 
-                            this.ClearSelectedItemsWithoutPerson(dataviewModel);
+                            if (dataviewModel != null)
+                            {
+                                this.ClearSelectedItemsWithoutPerson(dataviewModel);
+                            }
                         }
                     }
 
