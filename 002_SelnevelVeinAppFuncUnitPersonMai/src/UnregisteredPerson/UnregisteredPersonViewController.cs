@@ -2308,7 +2308,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
           this.Model = model;
 
           // 選択状態のものをクリア
-          this.SelectedItems.Clear();
+          if (this.SelectedItems != null)
+          {
+            this.SelectedItems.Clear();
+          }
           this.SelectedItem = null;
 
           this.UpdateThumbnailSize(PersonAddOnMain.Settings.PersonSetting.SliderPosition);
