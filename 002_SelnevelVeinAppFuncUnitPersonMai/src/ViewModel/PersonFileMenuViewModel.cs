@@ -94,9 +94,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                 }
             }
             // The list is dropped after each item is uninitialized. The navigation, help and tool
-            // fields still refer to their items, and the setters cannot run again until the list
+            // fields are cleared with it, and the setters cannot run again until the list
             // is rebuilt.
             this.PersonFileMenuItemViewModels = null;
+            this.navigateWindowMenuItemViewModel = null;
+            this.helpMenuItemViewModel = null;
+            this.toolMenuItemViewModel = null;
 
             base.OnUninitialize();
             this.isInitialized = false;
