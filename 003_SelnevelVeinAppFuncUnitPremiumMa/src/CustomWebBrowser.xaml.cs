@@ -224,7 +224,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
 		/// </summary>
 		public String ObjectForScripting
 		{
-			get { return (String)this.GetValue(ObjectForScriptingProperty); }
+			get { return this.GetValue(ObjectForScriptingProperty) as String; }
 			set { this.SetValue(ObjectForScriptingProperty, value); }
 		}
 		public static readonly DependencyProperty ObjectForScriptingProperty = 
