@@ -304,10 +304,12 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
             DateTime tmpDateTime;
             if (usagePeriod != null)
             {
-                // DateTime.Parse uses the current culture and throws on text it cannot read. The
-                // value is shown again as a short date in the user's format.
-                tmpDateTime = DateTime.Parse(usagePeriod);
-                usagePeriod = tmpDateTime.ToShortDateString();
+                // The text is read in the current culture and shown again as a short date in the
+                // user's format. Text that cannot be read is shown as it is.
+                if (DateTime.TryParse(usagePeriod, out tmpDateTime))
+                {
+                    usagePeriod = tmpDateTime.ToShortDateString();
+                }
                 contentsInfoList.Add(new Tuple<string, object>(Properties.Resources.Info_UsagePeriod, usagePeriod));
             }
 
