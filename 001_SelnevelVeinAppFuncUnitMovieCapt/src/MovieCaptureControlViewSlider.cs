@@ -22,7 +22,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
         // zoom is pushed to the owner view too.
         base.ZoomSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(this.ZoomSlider_ValueChanged);
         // The slider starts at the midpoint of its range.
-        base.ZoomSlider.Value = base.ZoomSlider.Minimum + (double)(base.ZoomSlider.Maximum - base.ZoomSlider.Minimum) / 2.0;
+        base.ZoomSlider.Value = base.ZoomSlider.Minimum + (base.ZoomSlider.Maximum - base.ZoomSlider.Minimum) / 2.0;
         // AddHandler on the slider catches the thumb's bubbled DragStarted, so dragging also
         // switches to free zoom.
         ZoomSlider.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(this.ZoomSlider_DragStarted));

@@ -50,7 +50,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
 
                 # region ContextMenuを作成(MovieCapture)
                 // ContextMenuをセット
-                MovieCaptureController.Instance.OwnerView.MovieModeView.MagnifiedViewImage.MagnifiedImage.ContextMenu = CreateContextMenu() as ContextMenu;                
+                MovieCaptureController.Instance.OwnerView.MovieModeView.MagnifiedViewImage.MagnifiedImage.ContextMenu = CreateContextMenu();                
                 # endregion
             }
             catch (Exception exp)

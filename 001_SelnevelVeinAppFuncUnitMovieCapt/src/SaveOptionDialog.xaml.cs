@@ -145,15 +145,15 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                 MovieCaptureSettingsManager sm = MovieCaptureController.Instance.SettingsManager;
                 if (sm != null)
                 {
-                    var window = sm.MovieCaptureSettings.MovieCaptureSaveDialogSettings;
-                    if (window != null)
+                    var dialogSettings = sm.MovieCaptureSettings.MovieCaptureSaveDialogSettings;
+                    if (dialogSettings != null)
                     {
-                        if (window.AddCutTimeToFileName != null)
+                        if (dialogSettings.AddCutTimeToFileName != null)
                         {
-                            if (window.CreateDirectoryMovieFileName != null)
+                            if (dialogSettings.CreateDirectoryMovieFileName != null)
                             {
-                                SaveWithTime.IsChecked = window.AddCutTimeToFileName.Value;
-                                SaveAsMovieFileName.IsChecked = window.CreateDirectoryMovieFileName.Value;
+                                SaveWithTime.IsChecked = dialogSettings.AddCutTimeToFileName.Value;
+                                SaveAsMovieFileName.IsChecked = dialogSettings.CreateDirectoryMovieFileName.Value;
 
                                 isSet = true;
                             }
@@ -256,14 +256,14 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                     var sm = MovieCaptureController.Instance.SettingsManager;
                     if (sm != null)
                     {
-                        var window = 
+                        var dialogSettings = 
                             sm.MovieCaptureSettings.MovieCaptureSaveDialogSettings;
-                        if (window != null)
+                        if (dialogSettings != null)
                         {
                             // The nullable check states are stored as they are. Window_Loaded
                             // falls back to defaults if either one is null.
-                            window.AddCutTimeToFileName = this.SaveWithTime.IsChecked;
-                            window.CreateDirectoryMovieFileName = this.SaveAsMovieFileName.IsChecked;
+                            dialogSettings.AddCutTimeToFileName = this.SaveWithTime.IsChecked;
+                            dialogSettings.CreateDirectoryMovieFileName = this.SaveAsMovieFileName.IsChecked;
                         }
                     }
 
@@ -411,8 +411,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
 
                 // The count comes from the current selection, which also chooses between the
                 // single and multi wait messages.
-                var ret = SaveWithWaitWindow(args, listBox.SelectedItems.Count);
-                return ret;
+                return SaveWithWaitWindow(args, listBox.SelectedItems.Count);
             }
             catch (Exception ex)
             {
@@ -434,8 +433,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                     ((Image)MovieCaptureController.Instance.OwnerView.MultiSynthModeView.CorrectedView.MagnifiedImage).Source as BitmapSource;
                 args.DirectoryPath = FileSavePath.Text;
 
-                var ret = SaveWithWaitWindow(args, 1);
-                return ret;
+                return SaveWithWaitWindow(args, 1);
             }
             catch (Exception ex)
             {
@@ -529,7 +527,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
             {
                 ret =
                     new CommonInputThreadResult(EnumThreadResult.Success, null);
-                int averageSaveCount = 0;
+                int saveCount = 0;
                 // A set BitmapSource means a single-image save. Otherwise the Images list is
                 // saved.
                 if (cArgs.BitmapSource != null)
@@ -579,15 +577,15 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                         //保存時刻をファイル名に含めない場合
                         else
                         {
-                            if ((averageSaveCount > 0) && string.IsNullOrEmpty(cArgs.FileName))
+                            if ((saveCount > 0) && string.IsNullOrEmpty(cArgs.FileName))
                             {
                                 // With time off and an empty name, the first image gets no suffix
                                 // and later ones get 0001, 0002 and so on. For example, three
                                 // images give ".jpg", "0001.jpg" and "0002.jpg". With a non-empty
                                 // name no suffix is added, and clashes are numbered by SaveToFile.
-                                saveFileSuffix = averageSaveCount.ToString("0000");
+                                saveFileSuffix = saveCount.ToString("0000");
                             }
-                            averageSaveCount++;
+                            saveCount++;
                         }
 
                         //保存する
@@ -910,8 +908,7 @@ namespace Selnevel.VeinApp.FuncUnit.MovieCapture.Main
                 // handled on the dispatcher.
                 if (!Application.Current.Dispatcher.CheckAccess())
                 {
-                    var thd = Application.Current.Dispatcher;
-                    thd.Invoke((Action)delegate
+                    Application.Current.Dispatcher.Invoke((Action)delegate
                     {
                         ShowErrorDialog(result);
                     });
