@@ -223,8 +223,8 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                     {
                         // If the slider is not moved (false), the size-change handler is called
                         // directly so that thumbnails still resize to the saved value.
-                        bool b = ExternalAccessHelper.SetSliderValue(AddOnMain.PremiumMaterialDataModel.PremiumMaterialSetting.SliderValue);
-                        if (b == false)
+                        bool sliderMoved = ExternalAccessHelper.SetSliderValue(AddOnMain.PremiumMaterialDataModel.PremiumMaterialSetting.SliderValue);
+                        if (sliderMoved == false)
                         {
                             this.VABottomViewDataModel_PropertyChanged(ExternalAccessHelper.ApplicationCurrentDataModel.VABottomViewDataModel, new PropertyChangedEventArgs("SliderPercentValue"));
                         }
@@ -429,10 +429,10 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
         // Rev1.6 2015_09_07 追加要望対応
         private void SelectedThumbItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            DelegateCommand vm = this.WorkshopButtonCommand as DelegateCommand;
-            if (vm != null)
+            DelegateCommand command = this.WorkshopButtonCommand as DelegateCommand;
+            if (command != null)
             {
-                vm.CallCanExecuteChanged();
+                command.CallCanExecuteChanged();
             }
         }
 

@@ -533,9 +533,9 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
 
             if ((parameterUrl != null) && (parameterUrl.Length == 2))
             {
-                var infoXmlUrl = UriUtilities.GetUri(parameterUrl[0]);
-                var mainUrl = UriUtilities.GetUri(parameterUrl[1]);
-                infoXmlDownloadCommand = new HttpDownloadCommand(mainUrl,
+                var mainUrl = UriUtilities.GetUri(parameterUrl[0]);
+                var infoXmlUrl = UriUtilities.GetUri(parameterUrl[1]);
+                infoXmlDownloadCommand = new HttpDownloadCommand(infoXmlUrl,
                     AddOnMain.PremiumMaterialDataModel.ConnectTimeout,
                     AddOnMain.PremiumMaterialDataModel.RecieveTimeout,
                     AddOnMain.PremiumMaterialDataModel.SendTimeout);
@@ -543,7 +543,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
 
                 if (VAResultCode.IsSuccess(infoXmlDownloadCommand.ResultCode))
                 {
-                    downloadInfoWk = DownloadInfoWk.CreateInstance(infoXmlDownloadCommand.ResultMemoryStream, mainUrl, infoXmlUrl);
+                    downloadInfoWk = DownloadInfoWk.CreateInstance(infoXmlDownloadCommand.ResultMemoryStream, infoXmlUrl, mainUrl);
                 }
             }
 
@@ -905,7 +905,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
             // unchanged.
             downloadInfoWk.InfoXmlBuffer = StreamUtilities.ToArray(infoXmlStream);
 
-            (downloadInfoWk.MainContentsUrl) = mainUrl;
+            downloadInfoWk.MainContentsUrl = mainUrl;
 
             if ((themeExInfo.CppCategory == null) || string.IsNullOrEmpty(themeExInfo.CppCategory.AddOn))
             {

@@ -205,7 +205,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 }
                 // With no setting, connect and receive timeouts default to 1800 while the send
                 // timeout defaults to 0.
-                return 1800;
+                return PremiumMaterialDefine.BaseConnectTimeout;
             }
         }
 
@@ -220,7 +220,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 {
                     return this.ConnectSetting.RecieveTimeout;
                 }
-                return 1800;
+                return PremiumMaterialDefine.BaseRecieveTimeout;
             }
         }
 
@@ -235,7 +235,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 {
                     return this.ConnectSetting.SendTimeout;
                 }
-                return 0;
+                return PremiumMaterialDefine.BaseSendTimeout;
             }
         }
 

@@ -87,7 +87,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 // dialog stays open until the download worker calls Close.
                 if (thread == null)
                 {
-                    thread = new System.Threading.Thread(this.AsyncClosing, 128 * 1024);
+                    thread = new System.Threading.Thread(this.AsyncClosing, PremiumMaterialDefine.ThreadStackSize);
                     thread.Start();
                 }
                 return false;

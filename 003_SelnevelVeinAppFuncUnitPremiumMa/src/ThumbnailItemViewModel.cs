@@ -163,8 +163,8 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
             {
                 // Uses the reported Height, which already includes the edit box space, as the area
                 // side.
-                double height = ThumbnailUtilities.GetThumbnailImageAreaSideFromThumbnailAreaSide(this.Height);
-                return ThumbnailUtilities.CalculateThumbnailBottomMargin(height);
+                double thumbnailImageAreaSide = ThumbnailUtilities.GetThumbnailImageAreaSideFromThumbnailAreaSide(this.Height);
+                return ThumbnailUtilities.CalculateThumbnailBottomMargin(thumbnailImageAreaSide);
             }
         }
         #endregion

@@ -295,7 +295,7 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 info.UserObject = vm;
 
                 // スレッド処理を開始します
-                System.Threading.Thread thread = new System.Threading.Thread(this.AsyncExecuteDownload, 128 * 1024);
+                System.Threading.Thread thread = new System.Threading.Thread(this.AsyncExecuteDownload, PremiumMaterialDefine.ThreadStackSize);
                 thread.Start(info);
 
                 // ここでModal表示
