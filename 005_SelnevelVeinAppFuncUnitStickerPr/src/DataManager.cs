@@ -39,11 +39,9 @@ namespace Selnevel.VeinApp.FuncUnit.StickerPrint.Main
         {
             get
             {
-                Collection<SlotCanvas> data = new Collection<SlotCanvas>();
                 // This returns the current page's own slot list, not a copy, so changes made by
                 // callers show up on the page.
-                data = PageManager.CurrentPage.PictureSlotList;
-                return data;
+                return PageManager.CurrentPage.PictureSlotList;
             }
         }
 

@@ -63,7 +63,7 @@ namespace Selnevel.VeinApp.FuncUnit.StickerPrint.Main
             }
 
             //変更があったかどうか
-            bool awaredChanged = false;
+            bool changed = false;
 
             for (int index = 0; index < this.ManagedData.DetailData.Count; index++)
             {
@@ -94,12 +94,12 @@ namespace Selnevel.VeinApp.FuncUnit.StickerPrint.Main
                     {
                         this.ManagedData.DetailData[index].PicturePath = path;
                     }
-                    awaredChanged = true;
+                    changed = true;
                 }
             }
 
             //表示オブジェクト更新が必要かのフラグ
-            this.DataManager.IsUpdatePageObject = awaredChanged;
+            this.DataManager.IsUpdatePageObject = changed;
 
         }
         internal void SetUndoStackData(int number)
