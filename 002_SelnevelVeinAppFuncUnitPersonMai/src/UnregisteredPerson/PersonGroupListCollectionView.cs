@@ -51,8 +51,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
 
                 // Each group adds one header slot to the item count. For example, 5 items in 2
                 // groups give a count of 7.
-                var res = base.Count + count;
-                return res;
+                return base.Count + count;
             }
         }
 
@@ -258,8 +257,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             // the example, index 4 passes two headers, so it maps to base index 2, which is B's
             // first item.
             var realIndex = index - prevGroupCount;
-            var item = base.GetItemAt(realIndex);
-            return item;
+            return base.GetItemAt(realIndex);
         }
 
         /// <summary>

@@ -427,7 +427,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                 // When the event comes from the action-button popup, OriginalSource belongs to the
                 // popup's tree. Such clicks are hit-tested by position in the scroll content
                 // instead.
-                var popup = sender is Popup;
+                bool isPopupSender = sender is Popup;
 
                 // 画像ビューア以外の時と、スクロールバーの座標上の時は処理をスキップする
                 if (!this.IsMousePointInOwnViewer(sender, e))
@@ -441,7 +441,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                 DependencyObject originalSource = null;
                 PersonVAEdit personVAEdit = null;
 
-                if (popup)
+                if (isPopupSender)
                 {
                     item = this.GetThumbnailListViewItem(mouseDownPoint);
                     imageControl = this.GetElementFromPosition<Image>(mouseDownPoint);
@@ -468,7 +468,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                 else if (item == null && imageControl == null)
                 {
                     bool isCanAllDelete = false;
-                    if (popup)
+                    if (isPopupSender)
                     {
                         isCanAllDelete = this.CheckBackgroundClick(mouseDownPoint);
                     }
@@ -1239,7 +1239,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
 
                 var currentCursorPoint = CursorInfoHelper.GetCursorPosition();
                 // The whole current selection is sent on every query, with no primary item.
-                var data = CreateDragDropCommandParameter(this.selectedItems, null, (Point?)currentCursorPoint);
+                var data = CreateDragDropCommandParameter(this.selectedItems, null, currentCursorPoint);
 
                 if (e.Action == DragAction.Continue)
                 {
@@ -2011,9 +2011,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             // 人物ビューの選択状態を更新
             foreach (var item in viewController.PersonDataViewModelList)
             {
-                foreach (FaceDataViewModel thumbnail in item.ThumbnailViewItemViewModels)
+                foreach (FaceDataViewModel thumbnailDataViewModel in item.ThumbnailViewItemViewModels)
                 {
-                    FaceDataViewModel thumbnailDataViewModel = thumbnail;
                     bool currentIsSelected = false;
                     if (faceIDList.Contains(thumbnailDataViewModel.FaceData.FaceObject.FaceId))
                     {
@@ -2546,9 +2545,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                     else
                     {
                         // 人物の中の全画像の選択
-                        foreach (FaceDataViewModel thumbnailViewItem in personViewModel.ThumbnailViewItemViewModels)
+                        foreach (FaceDataViewModel thumbnailViewItemViewModel in personViewModel.ThumbnailViewItemViewModels)
                         {
-                            FaceDataViewModel thumbnailViewItemViewModel = thumbnailViewItem;
                             thumbnailViewItemViewModel.IsSelected = isFocusedPerson;
 
                             if (isFocusedPerson)
@@ -2588,9 +2586,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                     else
                     {
                         // 人物の中の全画像の選択
-                        foreach (FaceDataViewModel thumbnailViewItem in personViewModel.ThumbnailViewItemViewModels)
+                        foreach (FaceDataViewModel thumbnailViewItemViewModel in personViewModel.ThumbnailViewItemViewModels)
                         {
-                            FaceDataViewModel thumbnailViewItemViewModel = thumbnailViewItem;
                             thumbnailViewItemViewModel.IsSelected = isFocusedPerson;
 
                             if (isFocusedPerson)

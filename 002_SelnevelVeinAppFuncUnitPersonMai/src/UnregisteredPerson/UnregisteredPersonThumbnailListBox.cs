@@ -62,8 +62,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             IList<PersonMainViewModel.FaceDataViewModel> selectedItems = GetSelectedItems(parent, person, startPosition, endPosition, currentScrollBarPosition);
             person.UpdateSelectedItems( selectedItems );
 
-            PersonMainViewModel.FaceDataViewModel lastSelectionItem = person.GetLastSelectionItem();
-            return lastSelectionItem;
+            return person.GetLastSelectionItem();
         }
         
         /// <summary>

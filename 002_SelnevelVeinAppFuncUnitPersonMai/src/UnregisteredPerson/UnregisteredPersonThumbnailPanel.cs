@@ -94,8 +94,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
         /// </summary>
         protected int CalculateChildrenPerCol(Size availableSize)
         {
-            int childrenPerRow = CalculateChildrenPerLine(availableSize);
-            return childrenPerRow;
+            return CalculateChildrenPerLine(availableSize);
         }
 
         /// <summary>

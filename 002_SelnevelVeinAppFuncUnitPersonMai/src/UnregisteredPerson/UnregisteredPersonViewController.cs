@@ -638,12 +638,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
     /// </summary>
     internal override void UpdateInformationView()
     {
-      FaceDataViewModel faceDataViewModel = null;
-
-      faceDataViewModel = this.GetTargetThumbnail();
-
       // イベント送出
-      ExecuteUpdateFileInfo(faceDataViewModel);
+      ExecuteUpdateFileInfo(this.GetTargetThumbnail());
     }
     #endregion
 
@@ -1128,15 +1124,15 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
     /// <summary>
     /// 指定した顔IDの<c>FaceDataViewModel</c>を取得します
     /// </summary>
-    /// <param name="nextFaceId">顔情報ID</param>
+    /// <param name="faceId">顔情報ID</param>
     /// <returns><c>FaceDataViewModel</c></returns>
-    private FaceDataViewModel GetFaceDataViewModel(int nextFaceId)
+    private FaceDataViewModel GetFaceDataViewModel(int faceId)
     {
       foreach (PersonDataViewModel personDataViewModel in PersonDataViewModelList)
       {
         foreach (FaceDataViewModel faceDataViewModel in personDataViewModel.ThumbnailViewItemViewModels)
         {
-          if (faceDataViewModel.FaceData.FaceObject.FaceId == nextFaceId)
+          if (faceDataViewModel.FaceData.FaceObject.FaceId == faceId)
           {
             return faceDataViewModel;
           }
@@ -1844,7 +1840,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
       Nullable<Point> dragStartPoint = param.GetData("DragDropData") as Nullable<Point>;
       // ドラッグの開始位置に表示する初期値を設定
 
-      var likeFaceViewModel = param.GetData("PrimaryImage") as FaceDataViewModel;
+      var primaryFaceViewModel = param.GetData("PrimaryImage") as FaceDataViewModel;
       // "PrimaryImage" decides the ghost. A face uses the context count; a group uses its primary
       // face and face count.
       targetPersonViewModel = param.GetData("PrimaryImage") as PersonDataViewModel;
@@ -1852,9 +1848,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
       Size standardSize;
       ThumbnailViewItemViewModel thumbnailViewModel = null;
       int thumbnailCount = 0;
-      if (likeFaceViewModel != null)
+      if (primaryFaceViewModel != null)
       {
-        thumbnailViewModel = likeFaceViewModel;
+        thumbnailViewModel = primaryFaceViewModel;
         thumbnailCount = dataContext.Count;
       }
       else if (targetPersonViewModel != null)
@@ -1867,7 +1863,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
       if (DragGhost == null)
       {
         standardSize = PersonAddOnHelper.CalculateThumbnailSize();
-        DragGhost = CommonEventFoctory.CreateDragGhost((Point?)dragStartPoint, thumbnailViewModel, standardSize, thumbnailCount);
+        DragGhost = CommonEventFoctory.CreateDragGhost(dragStartPoint, thumbnailViewModel, standardSize, thumbnailCount);
         DragGhost.Show();
       }
     }

@@ -74,26 +74,26 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
             }
             else if (this.Value is SortType)
             {
-                SortType events = (SortType)this.Value;
-                if (events == this.CurrentDataModel.CurrentSortType)
+                SortType sortType = (SortType)this.Value;
+                if (sortType == this.CurrentDataModel.CurrentSortType)
                 {
                     this.IsChecked = true;
                 }
             }
             else if (this.Value is SortOrder)
             {
-                SortOrder events = (SortOrder)this.Value;
-                if (events == this.CurrentDataModel.CurrentSortOrder)
+                SortOrder sortOrder = (SortOrder)this.Value;
+                if (sortOrder == this.CurrentDataModel.CurrentSortOrder)
                 {
                     this.IsChecked = true;
                 }
             }
             else if (this.Value is int)
             {
-                int events = (int)this.Value;
+                int rate = (int)this.Value;
                 // A rate of 0 never starts out checked. The change handler, though, checks any
                 // equal rate, including 0.
-                if (events == this.CurrentDataModel.CurrentSelectedThumbnailsRate
+                if (rate == this.CurrentDataModel.CurrentSelectedThumbnailsRate
                     && this.CurrentDataModel.CurrentSelectedThumbnailsRate >0)
                 {
                     this.IsChecked = true;
@@ -193,8 +193,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
                         {
                             if (this.Value is SortOrder)
                             {
-                                SortOrder events = (SortOrder)this.Value;
-                                if (events == this.CurrentDataModel.CurrentSortOrder)
+                                SortOrder sortOrder = (SortOrder)this.Value;
+                                if (sortOrder == this.CurrentDataModel.CurrentSortOrder)
                                 {
                                     this.IsChecked = true;
                                 }
@@ -209,9 +209,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
                         {
                             if (this.Value is SortType)
                             {
-                                SortType events = (SortType)this.Value;
+                                SortType sortType = (SortType)this.Value;
 
-                                if (events == this.CurrentDataModel.CurrentSortType)
+                                if (sortType == this.CurrentDataModel.CurrentSortType)
                                 {
                                     this.IsChecked = true;
                                 }
