@@ -687,13 +687,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             if (CommonDefine.AddOnThumbnailGroupViewTypeRegisteredPerson.Equals(viewName))
             {
                 // Only registered persons become child nodes; other groups return an empty list.
-                // Each person's primary face must be a thumbnail item, or the cast throws
-                // InvalidCastException.
                 PersonData[] personDatas = PersonController.GetNamedPersonDatas();
 
                 foreach (PersonData personData in personDatas)
                 {
-                    Dictionary<string, object> registeredPersonDict = CreateNodeDictionary(dict, personData.ID, personData.Name, ((ThumbnailViewItemDataModel)personData.PrimaryFaceData).FullPath);
+                    Dictionary<string, object> registeredPersonDict = CreateNodeDictionary(dict, personData.ID, personData.Name, personData.PrimaryFaceData.FullPath);
                     dicList.Add(registeredPersonDict);
                     registeredPersonDict = null;
                 }
@@ -1085,25 +1083,24 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             }
 
             string[] dropTargetViewNames = dropTargetViewName.Split('/');
-            // The drop target's first segment is the group, and dragSourceParent is only a local
-            // name for it; later branches test the target group, not the source.
-            string dragSourceParent = dropTargetViewNames[0];
+            // The drop target's first segment is the group.
+            string dropTargetParent = dropTargetViewNames[0];
 
             // When the drop candidate is not a person, it is not possible.
             if (dropTargetViewNames.Length == 1)
             {
                 // Dropping onto the source group itself is not possible.
-                if (dragSourceParent.Equals(dragSourceViewName))
+                if (dropTargetParent.Equals(dragSourceViewName))
                 {
                     return DragDropEffects.None;
                 }
 
-                if (dragSourceParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeUnregisteredPerson))
+                if (dropTargetParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeUnregisteredPerson))
                 {
                     // MakeUnregisteredPerson
                     return DragDropEffects.Move;
                 }
-                else if (dragSourceParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeExclusionPerson))
+                else if (dropTargetParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeExclusionPerson))
                 {
                     // DeleteExclusionPerson
                     return DragDropEffects.Move;
@@ -1118,12 +1115,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             int dropTargetId = Convert.ToInt32(dropTargetViewNames[1], CultureInfo.InvariantCulture);
 
             // Move face to the person in the registered person group.
-            if (dragSourceParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeUnregisteredPerson))
+            if (dropTargetParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeUnregisteredPerson))
             {
                 // RegisterPersonThumbnail
                 return DragDropEffects.Move;
             }
-            else if (dragSourceParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeRegisteredPerson))
+            else if (dropTargetParent.Equals(CommonDefine.AddOnThumbnailGroupViewTypeRegisteredPerson))
             {
                 string[] dragSourceViewNames = dragSourceViewName.Split('/');
                 string dragSourceParentInternal = dragSourceViewNames[0];

@@ -728,11 +728,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             }
 
             // 今までのソートを取得
-            SortType beforOrder = PersonAddOnMain.CurrentDataModel.CurrentSortType;
+            SortType beforeSortType = PersonAddOnMain.CurrentDataModel.CurrentSortType;
 
             PersonAddOnMain.CurrentDataModel.CurrentSortOrder = order;
             // ソートオーダは新しいものを使用し、ソートタイプは今までのソート順を使用する。
-            this.CurrentViewController.ExecuteSort(beforOrder, order);
+            this.CurrentViewController.ExecuteSort(beforeSortType, order);
         }
 
         /// <summary>
@@ -929,12 +929,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             int faceIndex = 0;
             double moveScrollValue = 0;
             double beforeScrollValue = 0;
-            double CandidateHeightPosition = 0;
+            double thumbnailRowHeight = 0;
             FaceDataViewModel faceDataViewModel = null;
             this.CurrentViewController.GetScrollPositionUpdateInfo(
                 out updateScrollPersonDic, out faceDataViewModel,
                 out beforeScrollValue, out rowItemCount,
-                out CandidateHeightPosition, out faceIndex);
+                out thumbnailRowHeight, out faceIndex);
 
             IList<FaceObject> faceObjects;
 
@@ -974,7 +974,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                                                     updateScrollPersonDic,
                                                     faceObjectList,
                                                     rowItemCount,
-                                                    CandidateHeightPosition);
+                                                    thumbnailRowHeight);
                     }
                 }
             }
@@ -1000,7 +1000,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                                                     faceDataViewModel,
                                                     rowItemCount,
                                                     faceIndex,
-                                                    CandidateHeightPosition);
+                                                    thumbnailRowHeight);
             }
 
             // スクロールバーの位置を更新する
@@ -1053,12 +1053,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
             int rowItemCount = 1;
             int faceIndex = 0;
             double beforeScrollValue = 0;
-            double dispAreaActualHeight = 0;
+            double thumbnailRowHeight = 0;
             FaceDataViewModel faceDataViewModel = null;
             double moveScrollValue = 0;
             this.CurrentViewController.GetScrollPositionUpdateInfo(
                 out updateScrollPersonDic, out faceDataViewModel,
-                out beforeScrollValue, out rowItemCount, out dispAreaActualHeight,
+                out beforeScrollValue, out rowItemCount, out thumbnailRowHeight,
                 out faceIndex);
 
             // 画面に表示されているサムネイルのユーザＩＤのリストを作成
@@ -1103,7 +1103,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                                             updateScrollPersonDic,
                                             rowItemCount,
                                             faceIndex,
-                                            dispAreaActualHeight);
+                                            thumbnailRowHeight);
                     }
                 }
             }
@@ -1123,7 +1123,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                                 removedPersonList,
                                 updateScrollPersonDic,
                                 rowItemCount,
-                                dispAreaActualHeight);
+                                thumbnailRowHeight);
 
             // スクロールバーの位置を更新する
             if (moveScrollValue > beforeScrollValue)
@@ -2392,9 +2392,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                 List<PersonData> list = new List<PersonData>();
                 PersonData person = PersonDBHelper.GetPersonData(personId);
                 list.Add(person);
-                IEnumerable<PersonData> persons = list;
-
-                return PersonDBHelper.IntegratePersons(targetPerson, persons);
+                return PersonDBHelper.IntegratePersons(targetPerson, list);
             }
             catch (Exception)
             {

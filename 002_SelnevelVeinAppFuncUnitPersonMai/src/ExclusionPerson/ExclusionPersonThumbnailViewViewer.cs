@@ -153,8 +153,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson
 
             // Enter opens the selection, with no modifier. While a name is being edited, the edit
             // box may handle Enter before this binding sees it.
-            KeyBinding openFolder = new KeyBinding() { Command = PersonCommandManager.PersonViewRelayCommand, CommandParameter = PersonGestures.Open, Key = Key.Enter, Modifiers = ModifierKeys.None };
-            this.InputBindings.Add(openFolder);
+            KeyBinding openBinding = new KeyBinding() { Command = PersonCommandManager.PersonViewRelayCommand, CommandParameter = PersonGestures.Open, Key = Key.Enter, Modifiers = ModifierKeys.None };
+            this.InputBindings.Add(openBinding);
         }
 
         /// <summary>

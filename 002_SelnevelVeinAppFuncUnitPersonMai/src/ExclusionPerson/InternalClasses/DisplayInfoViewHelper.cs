@@ -115,14 +115,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.InternalClasses
         private static ExclusionPersonViewThumbnailItemViewModel GetFocusedThumbnail(object selectedItem)
         {
             // Any object that is not a thumbnail view model, including null, gives null.
-            ExclusionPersonViewThumbnailItemViewModel ret = selectedItem as ExclusionPersonViewThumbnailItemViewModel;
-
-            if (ret != null)
-            {
-                return ret;
-            }
-
-            return null;
+            return selectedItem as ExclusionPersonViewThumbnailItemViewModel;
         }
         #endregion
     }

@@ -356,9 +356,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
 		/// </summary>
 		public string FileDataFullPath
 		{
-			// This cast throws InvalidCastException if FileData is not a
-			// ThumbnailViewItemDataModel, and NullReferenceException if it is null.
-			get { return ((ThumbnailViewItemDataModel)this.FileData).FullPath; }
+			// Throws NullReferenceException if FileData is null.
+			get { return this.FileData.FullPath; }
 		}
 
 		/// <summary>
@@ -375,7 +374,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
 		/// </summary>
 		public string FileDataFileName
 		{
-			get { return ((ThumbnailViewItemDataModel)this.FileData).FileName; }
+			get { return this.FileData.FileName; }
 		}
 
 		/// <summary>
@@ -387,9 +386,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
 			get
 			{
 
-				if (Path.HasExtension(((ThumbnailViewItemDataModel)this.FileData).FileName))
+				if (Path.HasExtension(this.FileData.FileName))
 				{
-					return Path.GetExtension(((ThumbnailViewItemDataModel)this.FileData).FileName).ToUpperInvariant();
+					return Path.GetExtension(this.FileData.FileName).ToUpperInvariant();
 				}
 
 				return string.Empty;
@@ -429,8 +428,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
 			base.OnInitialize();
 
 			// ボタン、テキストボックスの高さを設定
-			this.TextBoxHeight = 15d;
-			this.ThumbnailEdge = new System.Windows.Thickness(1d);
+			this.TextBoxHeight = PersonConstants.ExcusionPersonViewTextBoxHeight;
+			this.ThumbnailEdge = new System.Windows.Thickness(PersonConstants.ExcusionPersonViewThumbnailFrameThicknessLength);
 			// サムネイル画像を顔画像に切り替える
 			this.ChangeThumbnailMode(ThumbnailMode.Face);
 

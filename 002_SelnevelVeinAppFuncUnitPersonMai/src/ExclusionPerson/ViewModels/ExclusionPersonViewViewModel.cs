@@ -462,9 +462,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
             // 除外登録者として登録
             IList<FaceObject> faceObjects = new List<FaceObject>();
             faceObjects.Add(viewModel.FaceData.FaceObject);
-            IEnumerable<FaceObject> registFaceObjects = faceObjects;
-
-            Tuple<PersonObject, int[]> result = PersonController.RegisterFaceDatas(faceName, registFaceObjects);
+            Tuple<PersonObject, int[]> result = PersonController.RegisterFaceDatas(faceName, faceObjects);
             if (result == null)
             {
                 ExternalAccessHelper.ShowErrorMessageBox(Resources.WarningInternalError);
@@ -1089,9 +1087,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
             // SetRating fails, those values stay changed and only an error is shown.
             foreach (ExclusionPersonViewThumbnailItemViewModel selectedThumbnail in this.SelectedThumbnailList)
             {
-                FaceData fileData = selectedThumbnail.FaceData;
-                fileData.FileData.Rating = rate;
-                changeRateList.Add(fileData);
+                FaceData faceData = selectedThumbnail.FaceData;
+                faceData.FileData.Rating = rate;
+                changeRateList.Add(faceData);
             }
 
             bool isResult = PersonDBHelper.SetRating(changeRateList, rate);
@@ -1345,11 +1343,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
 
             IDataObject scrollDataObject = new DataObject();
 
-            int indexZero = this.ListCollectionView.IndexOf(leftTopItemViewModel);
+            int scrollTargetIndex = this.ListCollectionView.IndexOf(leftTopItemViewModel);
             double scrollOffset = 0.0d;
 
             // 表示の維持に必要な情報が更新で失われた場合、の対処
-            if (indexZero == -1)
+            if (scrollTargetIndex == -1)
             {
                 // コンストラクタで何もせずに返るすパターンはここにも来ることに注意
                 IList<int> beforeFaceIdList = CreateShearchFaceIdList(beforeUpdateViewFaceList, leftTopItemViewModelIndex);
@@ -1364,10 +1362,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
                 }
                 // This fallback stays 0 only when none of the earlier faces are still listed.
                 // IndexOf can return -1 only if the view and the lookup disagree.
-                indexZero = 0;
+                scrollTargetIndex = 0;
                 if (scrollTarget != null)
                 {
-                    indexZero = this.ListCollectionView.IndexOf(scrollTarget);
+                    scrollTargetIndex = this.ListCollectionView.IndexOf(scrollTarget);
                 }
                 scrollOffset = 0.0d;
             }
@@ -1376,7 +1374,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
                 scrollOffset = leftTopItemVerticalPoint - scrollVerticalOffset;
             }
 
-            scrollDataObject.SetData("ScrollTargetIndex", indexZero);
+            scrollDataObject.SetData("ScrollTargetIndex", scrollTargetIndex);
             scrollDataObject.SetData("ScrollOffset", scrollOffset);
 
             this.ScrollToItemViewModelCommand.Execute(scrollDataObject);

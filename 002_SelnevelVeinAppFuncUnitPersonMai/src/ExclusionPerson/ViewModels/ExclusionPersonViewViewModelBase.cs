@@ -330,11 +330,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels {
             ExclusionPersonViewThumbnailItemViewModel target = null;
 
             // サムネイル一覧からサムネイルを取得
-            foreach (ExclusionPersonViewThumbnailItemViewModel tTarget in ThumbnailViewItemViewModels) {
-                if (tTarget.FaceId != faceId) {
+            foreach (ExclusionPersonViewThumbnailItemViewModel thumbnail in ThumbnailViewItemViewModels) {
+                if (thumbnail.FaceId != faceId) {
                     continue;
                 }
-                target = tTarget;
+                target = thumbnail;
                 break;
             }
             return target;
