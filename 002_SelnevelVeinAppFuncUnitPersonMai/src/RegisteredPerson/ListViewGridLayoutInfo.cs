@@ -151,14 +151,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 // Item bounds come from the first Image inside the item; without one ItemBounds
                 // stays Rect.Empty and the item lands in the row and column built from that empty
                 // rect.
-                var grid = ElementTreeUtilities.FindVisualChild<Image>(itemContainer);
+                var image = ElementTreeUtilities.FindVisualChild<Image>(itemContainer);
                 var itemRect = Rect.Empty;
-                if (grid != null)
+                if (image != null)
                 {
-                    var gridTransform = grid.TransformToAncestor(_container);
-                    if (gridTransform != null)
+                    var imageTransform = image.TransformToAncestor(_container);
+                    if (imageTransform != null)
                     {
-                        itemRect = gridTransform.TransformBounds(new Rect(0, CurrentScrollPosition.Y, grid.ActualWidth, grid.ActualHeight));
+                        itemRect = imageTransform.TransformBounds(new Rect(0, CurrentScrollPosition.Y, image.ActualWidth, image.ActualHeight));
                     }
                 }
 
@@ -291,7 +291,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
 
                 #endregion
 
-                var faceData = element as FaceDataViewModel;
+                var faceData = element;
                 if (faceData == null)
                 {
                     continue;
@@ -327,7 +327,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
 
             foreach (var element in elements)
             {
-                var faceData = element as FaceDataViewModel;
+                var faceData = element;
                 if (faceData == null)
                 {
                     continue;

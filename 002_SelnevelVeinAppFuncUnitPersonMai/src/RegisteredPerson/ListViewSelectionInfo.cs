@@ -100,8 +100,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             SetBounds(startPosition, endPosition);
             // Rebuilds the base layout table from the hit elements only, so after this call the
             // grid describes the selection rather than the whole list.
-            var comparer = GetElementsInSelection();
-            CreateLayoutTable(comparer);
+            var elementsInSelection = GetElementsInSelection();
+            CreateLayoutTable(elementsInSelection);
             var highlightCell = HighlightItemPosition;
             ListBoxItemViewModel highlightedItem = null;
             // Collects column by column; the item at the highlight corner is appended last so it
@@ -205,7 +205,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 }
                 else
                 {
-                    ((ThumbnailViewItemViewModel)child).IsSelected = false;
+                    child.IsSelected = false;
                 }
             }
             return list;

@@ -271,7 +271,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 }
 
                 // PreviewMouseDownでポジション取得
-                var po = sender is Popup;
+                bool isPopupSender = sender is Popup;
                 if (!IsMousePointInOwnViewer(sender, e))
                 {
                     return;
@@ -287,7 +287,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 // Clicks on the action-button popup are routed here by OnLoaded. Their
                 // OriginalSource lies outside this visual tree, so the item and image are found by
                 // hit-testing the position instead.
-                if (po)  // Popupの場合
+                if (isPopupSender)  // Popupの場合
                 {
                     item = this.GetThumbnailListViewItem(pos);
                     imageControl = GetElementFromPosition<Image>(pos);
@@ -311,7 +311,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                     // 背景をクリックされたら、座標を記録する
                     isBackgroundClick = false;
 
-                    if (po)  // Popupの場合
+                    if (isPopupSender)  // Popupの場合
                     {
                         isBackgroundClick = this.CheckBackgroundClick(pos);
 

@@ -1065,9 +1065,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
         /// </summary>
         internal override void UpdateInformationView()
         {
-            FaceDataViewModel viewModel = null;
-            viewModel = this.GetCurrentFaceDataViewModel();
-            this.ExecuteUpdateFileInfo(viewModel);
+            this.ExecuteUpdateFileInfo(this.GetCurrentFaceDataViewModel());
         }
 
         /// <summary>
@@ -1644,8 +1642,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                     CASPERUtility.FileObject newFileObject = null;
                     // The file object is required. A failing result code aborts the update with
                     // VAUnknownException.
-                    int unsedRet = updatedPairModel.Item2.GetFileObject(ref newFileObject);
-                    if (CASPERUtility.CasperUtilResult.IsError(unsedRet))
+                    int fileObjectResult = updatedPairModel.Item2.GetFileObject(ref newFileObject);
+                    if (CASPERUtility.CasperUtilResult.IsError(fileObjectResult))
                     {
                         throw new VAUnknownException();
                     }

@@ -174,7 +174,6 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                     var item = childVisual.DataContext as ListBoxItemViewModel;
                     if (item != null)
                     {
-                        var child = childVisual;
                         var itemTransform = childVisual.TransformToAncestor(scp);
                         var bounds = Rect.Empty;
                         if (itemTransform != null)
@@ -182,7 +181,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                             bounds = itemTransform.TransformBounds(new Rect(0, currentScrollBarPosition.Y, childVisual.ActualWidth, childVisual.ActualHeight));
                         }
 
-                        var cthumb = ElementTreeUtilities.FindVisualChild<Image>(child);
+                        var cthumb = ElementTreeUtilities.FindVisualChild<Image>(childVisual);
                         // Stays Rect.Empty when the item holds no Image.
                         var cbounds = Rect.Empty;
                         if (cthumb != null)

@@ -533,7 +533,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             {
             }
 
-            foreach (int ssdf in rows.Keys)
+            foreach (int row in rows.Keys)
             {
             }
         }

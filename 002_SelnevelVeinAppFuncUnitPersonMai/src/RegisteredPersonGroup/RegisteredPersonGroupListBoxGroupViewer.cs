@@ -504,19 +504,19 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
                 // unless a text box or scroll bar is under the pointer.
                 if ((null == listViewItem) && (null == image))
                 {
-                    bool isSelected = false;
+                    bool isBackgroundClick = false;
 
                     // 背景 Thumbnail にマウスヒットしているか判定する
                     if (isPopupSender)
                     {
-                        isSelected = this.CheckBackgroundClick(point);
+                        isBackgroundClick = this.CheckBackgroundClick(point);
                     }
                     else
                     {
-                        isSelected = this.CheckBackgroundClick(obj);
+                        isBackgroundClick = this.CheckBackgroundClick(obj);
                     }
 
-                    if (isSelected)
+                    if (isBackgroundClick)
                     {
                         // Clearing happens for the right button too; only the left button starts a
                         // rubber band.

@@ -483,15 +483,13 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
 
                 foreach (PersonDataViewModel viewModel in personDataViewModel)
                 {
-                    PersonDataViewModel vm = viewModel as PersonDataViewModel;
-
                     // When no thumbnail was focused, the first person's thumbnail becomes the one
                     // to focus.
                     if (this.SelectedAllFocusedItem == null)
-                        this.SelectedAllFocusedItem = vm.PrimaryFaceDataViewModel;
+                        this.SelectedAllFocusedItem = viewModel.PrimaryFaceDataViewModel;
 
-                    vm.IsSelected = true;
-                    SelectedAllItems.Add(vm.PrimaryFaceDataViewModel);
+                    viewModel.IsSelected = true;
+                    SelectedAllItems.Add(viewModel.PrimaryFaceDataViewModel);
                 }
             }
             catch (VAException)
@@ -1242,7 +1240,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             }
 
             FaceDataViewModel faceViewModel = tuple.Item1 as FaceDataViewModel;
-            string inputName = (string)tuple.Item2;
+            string inputName = tuple.Item2;
 
             // This comparison runs before the null checks, so a Tuple whose Item1 is not a
             // FaceDataViewModel would fail here first. An unchanged name returns without touching
@@ -1944,13 +1942,13 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
             {
                 throw;
             }
-            catch (OutOfMemoryException e2)
+            catch (OutOfMemoryException exception)
             {
-                throw new VAOutOfMemoryException(e2.Message, e2);
+                throw new VAOutOfMemoryException(exception.Message, exception);
             }
-            catch (Exception e1)
+            catch (Exception exception)
             {
-                throw new VAUnknownException(e1.Message, e1);
+                throw new VAUnknownException(exception.Message, exception);
             }
         }
 

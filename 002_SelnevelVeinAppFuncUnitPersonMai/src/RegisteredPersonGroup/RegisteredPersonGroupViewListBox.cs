@@ -33,8 +33,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
 			{
 				// This is a masked test, so Ctrl still counts when Shift or Alt is held at the
 				// same time.
-				bool bIsPressed = (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
-				return bIsPressed;
+				return (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
 			}
 		}
 
@@ -45,8 +44,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup
 		{
 	  		get
 			{
-				bool bIsPressed = (Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift;
-				return bIsPressed;
+				return (Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift;
 			}
 		}
 
