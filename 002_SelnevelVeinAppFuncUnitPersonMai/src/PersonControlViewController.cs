@@ -256,17 +256,17 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
         {
             this.PropertyChanged -= new PropertyChangedEventHandler(PersonControlViewController_PropertyChanged);
 
-            ZoomCommand d = ZoomCommand as ZoomCommand;
-            if (d != null)
+            ZoomCommand zoomCommand = ZoomCommand as ZoomCommand;
+            if (zoomCommand != null)
             {
-                d.Uninitialize();
+                zoomCommand.Uninitialize();
                 ZoomCommand = null;
             }
 
-            ViewModeChangeCommand e = ViewModeChangeCommand as ViewModeChangeCommand;
-            if (e != null)
+            ViewModeChangeCommand viewModeChangeCommand = ViewModeChangeCommand as ViewModeChangeCommand;
+            if (viewModeChangeCommand != null)
             {
-                e.Uninitialize();
+                viewModeChangeCommand.Uninitialize();
                 ViewModeChangeCommand = null;
             }
         }

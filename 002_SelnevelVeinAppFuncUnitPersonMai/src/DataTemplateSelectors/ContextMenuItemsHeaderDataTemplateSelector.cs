@@ -30,12 +30,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.DataTemplateSelectors
             }
             // Checked before the generic context menu type, so person items are routed through the
             // header-type switch.
-            PersonContextMenuItemViewModel presonFileMenu = item as PersonContextMenuItemViewModel;
+            PersonContextMenuItemViewModel personContextMenuItem = item as PersonContextMenuItemViewModel;
 
-            if (presonFileMenu == null)
+            if (personContextMenuItem == null)
             {
-                ContextMenuItemViewModel fileMenu = item as ContextMenuItemViewModel;
-                if (fileMenu == null)
+                ContextMenuItemViewModel contextMenuItem = item as ContextMenuItemViewModel;
+                if (contextMenuItem == null)
                 {
                     return null;
                 }
@@ -50,7 +50,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.DataTemplateSelectors
             }
             else
             {
-                switch (presonFileMenu.ContextMenuItemHeaderType)
+                switch (personContextMenuItem.ContextMenuItemHeaderType)
                 {
                     // レベル情報の付与の時
                     case ContextMenuHeaderType.Level:

@@ -145,15 +145,15 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                 ThumbnailBorder = PersonConstants.RegisterdPersonGroupThumbnailSelectInnerBorder;
 
                 _ThumbnailImageSize = 72 - offset;
-                _ThumbnailMargin = new Thickness(0, 0, 10, 10);
+                _ThumbnailMargin = new Thickness(PersonConstants.RegisterdPersonGroupThumbnailMarginLeft, PersonConstants.RegisterdPersonGroupThumbnailMarginTop, PersonConstants.RegisterdPersonGroupThumbnailMarginRight, PersonConstants.RegisterdPersonGroupThumbnailMarginBottom);
 
-                _TextBoxMargin = new Thickness(5, 0, 6, 0);
+                _TextBoxMargin = new Thickness(PersonConstants.RegisterdPersonGroupTextBoxMarginLeft, PersonConstants.RegisterdPersonGroupTextBoxMarginTop, PersonConstants.RegisterdPersonGroupTextBoxMarginRight, PersonConstants.RegisterdPersonGroupTextBoxMarginBottom);
 
-                RegisterdPersonGroupThumbnailInnerMargin = new Thickness(2, 2, 2, 2);
+                RegisterdPersonGroupThumbnailInnerMargin = new Thickness(PersonConstants.RegisterdPersonGroupThumbnailInnerMarginLeft, PersonConstants.RegisterdPersonGroupThumbnailInnerMarginTop, PersonConstants.RegisterdPersonGroupThumbnailInnerMarginRight, PersonConstants.RegisterdPersonGroupThumbnailInnerMarginBottom);
 
                 // ThumbnailSize is read here, so the image size, inner margin and borders above
                 // must already be set; TextBoxSize is still zero-height at that point.
-                _TextBoxSize = new Size(this.ThumbnailSize.Width - (TextBoxMargin.Left + TextBoxMargin.Right), 30);
+                _TextBoxSize = new Size(this.ThumbnailSize.Width - (TextBoxMargin.Left + TextBoxMargin.Right), PersonConstants.RegisterdPersonGroupTextBoxHeight);
                 TextBoxVisibility = Visibility.Hidden;
             }
             else if (PersonViewType.PersonView == personDataViewModel.TargetViewType)

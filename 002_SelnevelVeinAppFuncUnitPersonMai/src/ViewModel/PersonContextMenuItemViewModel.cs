@@ -101,7 +101,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
         /// <param name="value">The value.</param>
         /// <param name="headerType">The header type.</param>
         public PersonContextMenuItemViewModel(string header, object value, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType headerType)
-            : this(header, value, headerType, 5)
+            : this(header, value, headerType, PersonConstants.DefaultMaxRate)
         {
         }
 

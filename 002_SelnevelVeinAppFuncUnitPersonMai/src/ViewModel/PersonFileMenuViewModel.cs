@@ -594,7 +594,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
         /// </summary>
         /// <param name="level"> 初期化するレート数</param>
         public PersonFileMenuItemViewModel(int level)
-            : this(string.Empty, level , PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType.Level, 5)
+            : this(string.Empty, level , PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType.Level, PersonConstants.DefaultMaxRate)
         {
         }
 
@@ -605,7 +605,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
         /// <param name="value">パラメータ</param>
         /// <param name="headerType">FileMenuHeaderType列挙型</param>
         public PersonFileMenuItemViewModel(string header, object value, PersonFileMenuItemsHeaderDataTemplateSelector.FileMenuHeaderType headerType)
-            : this(header, value, headerType, 5)
+            : this(header, value, headerType, PersonConstants.DefaultMaxRate)
         {
         }
 

@@ -60,20 +60,20 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                 return;
             }
 
-            FaceDataViewModel personDataViewModel = viewModel.PrimaryFaceDataViewModel as FaceDataViewModel;
+            FaceDataViewModel primaryFaceViewModel = viewModel.PrimaryFaceDataViewModel;
 
             // 代表ファイルを取得出来るキーを追加する(キーが未設定の場合はプレフィックスを付けて設定する)
-            string key = personDataViewModel.UniqueKey; 
+            string key = primaryFaceViewModel.UniqueKey; 
             // Items without a key get one derived from the file path, so "C:\a.jpg" becomes
             // "primary_C:\a.jpg". The prefix keeps this key distinct from the plain path of the
             // same file.
             if(string.IsNullOrEmpty(key))
             {
-                personDataViewModel.UniqueKey = "primary_" + personDataViewModel.FullPath;
+                primaryFaceViewModel.UniqueKey = "primary_" + primaryFaceViewModel.FullPath;
             }
 
             // サムネイル表示用配下アイテムにより重複の確認機能があるので、そちらに任せる
-            this.ThumbnailViewItemViewModels.Add(personDataViewModel);
+            this.ThumbnailViewItemViewModels.Add(primaryFaceViewModel);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
                 return;
             }
 
-            this.ThumbnailViewItemViewModels.Remove(viewModel.PrimaryFaceDataViewModel as FaceDataViewModel);
+            this.ThumbnailViewItemViewModels.Remove(viewModel.PrimaryFaceDataViewModel);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel
             // Add applies the same null check and key derivation as a direct add. The item is made
             // visible only after it is back in the list.
             this.Add(viewModel);
-            (viewModel.PrimaryFaceDataViewModel as FaceDataViewModel).ThumbnailVisibility = Visibility.Visible;
+            viewModel.PrimaryFaceDataViewModel.ThumbnailVisibility = Visibility.Visible;
         }
 
         /// <summary>

@@ -110,7 +110,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command
             //タプルにキャスト
             Tuple<object, object> tuple = parameter as Tuple<object, object>;
             // 見込み人物
-            CandidatePersonViewModel CEPersonViewModel = tuple.Item2 as CandidatePersonViewModel;
+            CandidatePersonViewModel candidatePersonViewModel = tuple.Item2 as CandidatePersonViewModel;
 
             // Item1 is the edited face or person, and Item2 is the chosen candidate. Both are read
             // with as-casts, so an unexpected type arrives as null.
@@ -123,15 +123,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Command
                 // item reaches the face overload as null.
                 var faceDataViewModel = tuple.Item1 as FaceDataViewModel;
                 // 編集する顔データの情報、見込み人物
-                Controller.UpdateCandidatePerson(faceDataViewModel, CEPersonViewModel);
+                Controller.UpdateCandidatePerson(faceDataViewModel, candidatePersonViewModel);
             }
             else
             {
                 // 人物データビューモデルであれば
-                var personDataViewModel2 = tuple.Item1 as PersonDataViewModel;
                 // A person item goes to the PersonDataViewModel overload together with the same
                 // candidate.
-                Controller.UpdateCandidatePerson(personDataViewModel2, CEPersonViewModel);
+                Controller.UpdateCandidatePerson(personDataViewModel, candidatePersonViewModel);
             }
         }
 

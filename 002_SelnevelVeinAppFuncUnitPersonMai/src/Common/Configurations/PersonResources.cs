@@ -88,7 +88,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Configurations
         internal void LoadPersonSettings()
         {
             // Person設定情報リソースを取得
-            string contents = (string)PersonRes.Resources.PersonResources;
+            string contents = PersonRes.Resources.PersonResources;
 
             // Any exception, including malformed XML, is swallowed, so loading never fails for the
             // caller.

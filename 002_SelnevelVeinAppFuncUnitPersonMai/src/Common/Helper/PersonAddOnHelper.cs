@@ -28,14 +28,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper
         {
             // Side = 72 × 2^(2 × position / 100). Position 0 gives 72, 50 gives 144, 100 gives 288
             // and -50 gives 36, so every 50 slider units doubles the side.
-            double value = (double)PersonAddOnMain.Settings.PersonSetting.SliderPosition;
+            double value = PersonAddOnMain.Settings.PersonSetting.SliderPosition;
             Size originalThumbnailSize = new Size(72, 72);
 
             //拡大率の指数
-            double sliderReduction = 2 * (value / 100);
+            double exponent = 2 * (value / 100);
 
             //元のサイズに2の累乗を掛けて表示サイズを求める
-            Size thumbnailSize = new Size((originalThumbnailSize.Width * Math.Pow(2, sliderReduction)), (originalThumbnailSize.Height * Math.Pow(2, sliderReduction)));
+            Size thumbnailSize = new Size((originalThumbnailSize.Width * Math.Pow(2, exponent)), (originalThumbnailSize.Height * Math.Pow(2, exponent)));
             return thumbnailSize;
         }
 

@@ -174,9 +174,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
             {
                 var personEditBox = obj as PersonVAEdit;
                 // 変更後の値:bool
-                var a_value = (bool)e.NewValue;
-
-                personEditBox.IsCanceled = a_value;
+                personEditBox.IsCanceled = (bool)e.NewValue;
             }
             #region catch句
             catch (VAException)
@@ -1577,8 +1575,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
                     {
                         isCandidatePersonChecked = true;
                         var tuple = new Tuple<object, object>(
-                                     ((ListBox)(this.CandidateList)).DataContext,
-                                     ((ListBox)(this.CandidateList)).SelectedItem as CandidatePersonViewModel);
+                                     this.CandidateList.DataContext,
+                                     this.CandidateList.SelectedItem as CandidatePersonViewModel);
                         (this.DataContext as IVAEditViewModel).CandidatePerson.Clear();
                         (this.DataContext as IVAEditViewModel).IsOpen = false;
 
@@ -1715,8 +1713,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.PersonVAEditBox
 
                                         var tuple =
                                             new Tuple<object, object>(
-                                                ((ListBox)(this.CandidateList)).DataContext,
-                                                ((ListBox)(this.CandidateList)).SelectedItem as
+                                                this.CandidateList.DataContext,
+                                                this.CandidateList.SelectedItem as
                                                     CandidatePersonViewModel);
                                         (this.DataContext as IVAEditViewModel).CandidatePerson.Clear();
                                         (this.DataContext as IVAEditViewModel).IsOpen = false;

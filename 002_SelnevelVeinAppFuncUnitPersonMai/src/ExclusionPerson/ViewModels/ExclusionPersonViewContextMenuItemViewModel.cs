@@ -39,7 +39,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
         /// </summary>
         /// <param name="level">The level.</param>
         public ExclusionPersonViewContextMenuItemViewModel(int level)
-            : this(string.Empty, level, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Level, 5)
+            : this(string.Empty, level, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Level, PersonConstants.DefaultMaxRate)
         {
         }
 
@@ -50,7 +50,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.ExclusionPerson.ViewModels
         /// <param name="value">The value.</param>
         /// <param name="headerType">The header type.</param>
         public ExclusionPersonViewContextMenuItemViewModel(string header, object value, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType headerType)
-            : this(header, value, headerType, 5)
+            : this(header, value, headerType, PersonConstants.DefaultMaxRate)
         {
         }
 

@@ -8,6 +8,7 @@ using Selnevel.VeinApp.FuncUnit.Person.Main.Common;
 using Selnevel.VeinApp.FuncUnit.Person.Main.DataModel;
 using Selnevel.VeinApp.FuncUnit.Person.Main.ViewModel;
 using ThumbnailMode = Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants.ThumbnailMode;
+using PersonConstants = Selnevel.VeinApp.FuncUnit.Person.Main.Common.Constants.PersonConstants;
 using ContextMenuHeaderType = Selnevel.VeinApp.FuncUnit.Person.Main.DataTemplateSelectors.ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType;
 
 namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson.ContextMenu
@@ -36,7 +37,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson.ContextMenu
         /// <summary>コンストロクタ</summary>
         /// <param name="level">ランク</param>
         public RegisteredPersonContextMenuItemViewModel(int level)
-            : this(string.Empty, level, ContextMenuHeaderType.Level, 5)
+            : this(string.Empty, level, ContextMenuHeaderType.Level, PersonConstants.DefaultMaxRate)
         {
         }
 
@@ -45,7 +46,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson.ContextMenu
         /// <param name="value">値</param>
         /// <param name="headerType">ヘッダタイプ</param>
         public RegisteredPersonContextMenuItemViewModel(string header, object value, ContextMenuHeaderType headerType)
-            : this(header, value, headerType, 5)
+            : this(header, value, headerType, PersonConstants.DefaultMaxRate)
         {
         }
 

@@ -40,7 +40,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ContextMen
         /// </param>
         public RegisteredPersonGroupContextMenuItemViewModel(int level)
             : this(string.Empty, level, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Level,
-                   5)
+                   PersonConstants.DefaultMaxRate)
         {
         }
 

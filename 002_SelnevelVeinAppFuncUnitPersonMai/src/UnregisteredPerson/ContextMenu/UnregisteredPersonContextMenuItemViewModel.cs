@@ -34,7 +34,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
         /// </summary>
         /// <param name="level">人物レベル</param>
         public UnregisteredPersonContextMenuItemViewModel(int level)
-            : this(string.Empty, level, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Level, 5)
+            : this(string.Empty, level, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType.Level, PersonConstants.DefaultMaxRate)
         {
         }
 
@@ -45,7 +45,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson.ContextMenu
         /// <param name="value">値</param>
         /// <param name="headerType">ヘッダータイプ</param>
         public UnregisteredPersonContextMenuItemViewModel(string header, object value, ContextMenuItemsHeaderDataTemplateSelector.ContextMenuHeaderType headerType)
-            : this(header, value, headerType, 5)
+            : this(header, value, headerType, PersonConstants.DefaultMaxRate)
         {            
         }
 
