@@ -459,9 +459,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 return null;
             }
             // Moving right past the end of a row continues from column 0 of the next row.
-            var uprow = row + 1;
+            var nextRow = row + 1;
             var colIndex = 0;
-            var res = FindRight(uprow, colIndex);
+            var res = FindRight(nextRow, colIndex);
             if (res != null)
             {
                 return res.Value;

@@ -1746,16 +1746,15 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
 
             // 1行に表示できるサムネイル数
             var childrenPerRow = currentPerson.CalculateChildrenPerRow(currentPerson.AvailableSize);
-            var lastItemIndex = currentPerson.ThumbnailViewItemViewModels.Count;
-            // In spite of its name, this value is Count - childrenPerRow. Indexes at or above it
-            // have no face a full row below.
-            var lastItemIndexInSecondLastRow = lastItemIndex - childrenPerRow;
+            var itemCount = currentPerson.ThumbnailViewItemViewModels.Count;
+            // Indexes at or above this one have no face a full row below.
+            var firstIndexWithNoItemBelow = itemCount - childrenPerRow;
 
             var isSameRow = false;
             // For example, with 10 faces and 4 per row, the last row starts at 9 - 9 % 4 = 8, so
             // faces 8 and 9 stay put. Faces 6 and 7 have no face directly below them and jump to
             // the last face, 9.
-            if (currentItemIndex >= ((lastItemIndex - 1) - ((lastItemIndex - 1) % childrenPerRow)))
+            if (currentItemIndex >= ((itemCount - 1) - ((itemCount - 1) % childrenPerRow)))
             {
                 isSameRow = true;
             }
@@ -1765,10 +1764,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 // 同じ人物で同じ行の項目を返す
                 nextItem = currentPerson.ThumbnailViewItemViewModels[currentItemIndex] as FaceDataViewModel;
             }
-            else if (currentItemIndex >= lastItemIndexInSecondLastRow)
+            else if (currentItemIndex >= firstIndexWithNoItemBelow)
             {
                 // 同じ人物で最後の項目を返す
-                nextItem = GetNextItem(currentPerson, lastItemIndex - 1);
+                nextItem = GetNextItem(currentPerson, itemCount - 1);
             }
             else
             {
