@@ -165,14 +165,13 @@ namespace Selnevel.VeinApp.FuncUnit.StickerPrint.Main
                     if (pm != null && StickerSettings.AllInOneCheck == true)
                     {
                         Collection<string> c = new Collection<string>();
-                        // Only file names are collected here, not full paths; the slot insertion
-                        // code receives names.
+                        // The full paths are collected, as every slot holds them.
                         foreach (var f in PreviewListAllPicturePath)
                         {
                             System.IO.FileInfo fi = new System.IO.FileInfo(f);
                             if (fi != null)
                             {
-                                c.Add(fi.Name);
+                                c.Add(fi.FullName);
                             }
                         }
                         // With no preview photos nothing is inserted, no undo step is stacked, and
