@@ -319,8 +319,8 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 contentsInfoList.Add(new Tuple<string, object>(Properties.Resources.Info_PaperSize, pageSize));
             }
 
-            // GetPaperType returns an empty string rather than null when no type value is set. The
-            // row is still added, with an empty value.
+            // GetPaperType returns an empty string rather than null when no type value is set; an
+            // empty type reads "None". The row is added in both cases.
             var paperType = GetPaperType(themeExInfo);
             if (paperType != null)
             {
@@ -483,9 +483,9 @@ namespace Selnevel.VeinApp.FuncUnit.PremiumMaterial.Main
                 return null;
             }
 
-            // A null or empty TypeValue returns an empty string. Only the four known names map to
-            // resources.
-            if (!string.IsNullOrEmpty(themeExInfo.PaperTypeInfo.PaperType.TypeValue))
+            // A null TypeValue returns an empty string; an empty one maps to None. The four known
+            // names map to their resources.
+            if (themeExInfo.PaperTypeInfo.PaperType.TypeValue != null)
             {
                 switch (themeExInfo.PaperTypeInfo.PaperType.TypeValue)
                 {
