@@ -776,6 +776,12 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
         /// </summary>
         internal override void SelectAllThumbnailItems()
         {
+            // A person with no thumbnails has nothing to select.
+            if (PersonDataViewModelList[0].ThumbnailViewItemViewModels.Count == 0)
+            {
+                return;
+            }
+
             if (this.SelectedItems != null)
             {
                 this.SelectedItems.Clear();
@@ -788,8 +794,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             var focusItem = GetFocusedThumbnail();
             if (focusItem == null)
             {
-                // With no focused face, the first face of person 0 is focused. This throws if that
-                // person has no thumbnails.
+                // With no focused face, the first face of person 0 is focused.
                 var firstItem = PersonDataViewModelList[0].ThumbnailViewItemViewModels[0] as FaceDataViewModel;
                 SetThumbnailFocus(firstItem);
             }

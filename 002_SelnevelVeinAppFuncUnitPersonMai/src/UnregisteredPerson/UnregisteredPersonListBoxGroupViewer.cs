@@ -3131,9 +3131,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             PersonDataViewModel editingPerson = null;
             FaceDataViewModel editingFace = null;
 
-            // The outer loop stops at the first person whose header face is selected. For
-            // thumbnails, only the first focused or selected face of the last person scanned is
-            // kept.
+            // The outer loop stops at the first person whose header face is selected. Otherwise,
+            // for each person, the first focused or selected face is committed if it is edited.
             foreach (var person in viewController.PersonDataViewModelList)
             {
                 if (person.PrimaryFaceDataViewModel.IsSelected)
@@ -3147,6 +3146,11 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                     if (thumbnail.IsFocused || thumbnail.IsSelected)
                     {
                         editingFace = thumbnail;
+                        if (editingFace.IsEditing)
+                        {
+                            editingFace.IsEditing = false;
+                        }
+
                         break;
                     }
                 }
@@ -3160,11 +3164,6 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                 }
 
                 editingPerson.PrimaryFaceDataViewModel.IsSelected = false;
-            }
-
-            if (editingFace != null && editingFace.IsEditing)
-            {
-                editingFace.IsEditing = false;
             }
         }
         #endregion

@@ -3018,6 +3018,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
     internal override void ExecuteGroupSort(GroupSortType type)
     {
       GroupSort(type);
+      // Keeps FaceIDList in the new display order, as ExecuteSort does.
+      UpdateInnerDatas();
       if (JumpTargetItemCommand != null)
       {
         FaceDataViewModel selectedFace = SelectedItem as FaceDataViewModel;

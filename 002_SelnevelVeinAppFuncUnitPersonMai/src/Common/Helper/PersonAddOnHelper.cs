@@ -280,8 +280,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Common.Helper
                 return false;
             }
 
-            // Only IsVisible is tested. WindowState is not consulted.
-            if (false == window.IsVisible)
+            // A hidden or minimized window is not visible.
+            if (false == window.IsVisible || WindowState.Minimized == window.WindowState)
             {
                 return false;
             }

@@ -427,10 +427,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDia
 
                         if (Int32.TryParse(this.SelectedBirthdayDay, out day))
                         {
-                            // The day is pulled back to fit the new year. For example, year 2023
-                            // with month 2 and day 29 gives 28.
+                            // The day is kept within 1 and the length of the month for the new
+                            // year. For example, year 2023 with month 2 and day 29 gives 28.
                             var maxDays = DateTime.DaysInMonth(year, month);
-                            if (day > maxDays)
+                            if (day < DateTime.MinValue.Day)
+                            {
+                                day = DateTime.MinValue.Day;
+                            }
+                            else if (day > maxDays)
                             {
                                 day = maxDays;
                             }
@@ -493,10 +497,14 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDia
 
                         if (Int32.TryParse(this.SelectedBirthdayDay, out day))
                         {
-                            // The day is pulled back to fit the new month. For example, month 4
-                            // with day 31 gives 30.
+                            // The day is kept within 1 and the length of the month for the new
+                            // month. For example, month 4 with day 31 gives 30.
                             var maxDays = DateTime.DaysInMonth(year, month);
-                            if (day > maxDays)
+                            if (day < DateTime.MinValue.Day)
+                            {
+                                day = DateTime.MinValue.Day;
+                            }
+                            else if (day > maxDays)
                             {
                                 day = maxDays;
                             }
