@@ -48,6 +48,11 @@ namespace Selnevel.VeinApp.Host
         private string currentView;
 
         /// <summary>
+        /// True while the add-on's detail view is shown.
+        /// </summary>
+        private bool detailViewShown;
+
+        /// <summary>
         /// Creates the window of an add-on.
         /// </summary>
         public HostWindow(AddOn addOn, IList<string> arguments)
@@ -202,10 +207,12 @@ namespace Selnevel.VeinApp.Host
         {
             if (!show)
             {
+                this.detailViewShown = false;
                 return this.addOn.DestroyDetailView != null && VAResultCode.IsSuccess(this.addOn.DestroyDetailView()) && this.Place(this.views, false);
             }
             Dictionary<AddOnViewType, object> created;
-            return this.addOn.CreateDetailView != null && VAResultCode.IsSuccess(this.addOn.CreateDetailView(this, out created)) && this.Place(created, true);
+            this.detailViewShown = this.addOn.CreateDetailView != null && VAResultCode.IsSuccess(this.addOn.CreateDetailView(this, out created)) && this.Place(created, true);
+            return this.detailViewShown;
         }
 
         /// <summary>
@@ -217,11 +224,17 @@ namespace Selnevel.VeinApp.Host
         }
 
         /// <summary>
-        /// Moves to a view of the add-on: Leave, DestroyView, PreProcess, CreateView, then Enter before
-        /// the new views are entered. An error from PreProcess ends the move there.
+        /// Moves to a view of the add-on: DestroyDetailView when a detail view is shown, Leave,
+        /// DestroyView, PreProcess, CreateView, then Enter before the new views are entered. An error
+        /// from PreProcess ends the move there.
         /// </summary>
         public bool ShowView(string viewName)
         {
+            if (this.detailViewShown)
+            {
+                this.detailViewShown = false;
+                this.addOn.DestroyDetailView?.Invoke();
+            }
             string previous = this.currentView;
             if (previous != null && this.addOn.Leave != null)
             {
