@@ -3129,7 +3129,6 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
             }
 
             PersonDataViewModel editingPerson = null;
-            FaceDataViewModel editingFace = null;
 
             // The outer loop stops at the first person whose header face is selected. Otherwise,
             // for each person, the first focused or selected face is committed if it is edited.
@@ -3145,10 +3144,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.UnregisteredPerson
                 {
                     if (thumbnail.IsFocused || thumbnail.IsSelected)
                     {
-                        editingFace = thumbnail;
-                        if (editingFace.IsEditing)
+                        if (thumbnail.IsEditing)
                         {
-                            editingFace.IsEditing = false;
+                            thumbnail.IsEditing = false;
                         }
 
                         break;
