@@ -1427,31 +1427,35 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                         switch (eventType)
                         {
                             case DBHelper.EventType.Detect:
-                                // Modify the name of UnregisteredPerson to recognition process.
-                                PersonController.UpdateTreeViewTopNodeName(Selnevel.VeinApp.FuncUnit.Person.Entry.Properties.Resources.RecognizingPersonTreeNodeText);
+                                if (null != PersonController)
+                                {
+                                    // Modify the name of UnregisteredPerson to recognition process.
+                                    PersonController.UpdateTreeViewTopNodeName(Selnevel.VeinApp.FuncUnit.Person.Entry.Properties.Resources.RecognizingPersonTreeNodeText);
 
-                                // Start progress animation.
-                                PersonController.StartProgressAnimation();
+                                    // Start progress animation.
+                                    PersonController.StartProgressAnimation();
+                                }
                                 break;
 
                             case DBHelper.EventType.ClusteringEnd:
-                                // Modify the name of UnregisteredPerson to finish process.
-                                PersonController.UpdateTreeViewTopNodeName(Selnevel.VeinApp.FuncUnit.Person.Entry.Properties.Resources.UnregisterPersonTreeNodeText);
+                                if (null != PersonController)
+                                {
+                                    // Modify the name of UnregisteredPerson to finish process.
+                                    PersonController.UpdateTreeViewTopNodeName(Selnevel.VeinApp.FuncUnit.Person.Entry.Properties.Resources.UnregisterPersonTreeNodeText);
 
-                                // End progress animation.
-                                PersonController.EndProgressAnimation();
+                                    // End progress animation.
+                                    PersonController.EndProgressAnimation();
+                                }
                                 break;
 
                             case DBHelper.EventType.AnalyzeInfoDeleted:
-                                // The null check guards only the view update; the tree node
-                                // request below dereferences the controller without a check.
                                 if (null != PersonController)
                                 {
                                     PersonController.UpdateViewByAnalyzeInfoDeleted(updatedCasperObjects);
-                                }
 
-                                // Request main addin to update tree node.
-                                PersonController.RequestUpdateTreeNode();
+                                    // Request main addin to update tree node.
+                                    PersonController.RequestUpdateTreeNode();
+                                }
                                 break;
 
                             case DBHelper.EventType.FileSystemCreated:
@@ -1472,10 +1476,10 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main
                                 if (null != PersonController)
                                 {
                                     PersonController.UpdateViewByFileRemoved(updatedCasperObjects);
-                                }
 
-                                // Request main addin to update tree node.
-                                PersonController.RequestUpdateTreeNode();
+                                    // Request main addin to update tree node.
+                                    PersonController.RequestUpdateTreeNode();
+                                }
                                 break;
 
                             case DBHelper.EventType.DetectionInfoCreated:

@@ -48,6 +48,10 @@ namespace VeinApp.Tests
             Assert.Empty(PersonDBHelper.RegisterFaceObjects(PersonDBHelper.GetPersonData(alice), new[] { ignored }));
             Assert.Equal(3, PersonDBHelper.GetPersonData(alice).FaceList.Count);
             Assert.DoesNotContain(PersonDBHelper.GetPersonDatas(DBDefines.PersonStateIgnored).SelectMany(person => person.FaceList), face => face.FaceId == third.FaceId);
+
+            PersonData empty = new PersonData();
+            Assert.Equal(0, empty.ID);
+            Assert.Empty(empty.FaceList);
         }
 
         [Fact]

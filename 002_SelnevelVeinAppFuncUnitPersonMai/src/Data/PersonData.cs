@@ -207,8 +207,8 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.Data
         /// </summary>
         public PersonData()
         {
-            // OnInitialize reads PersonObject, which is null on this path, so this constructor
-            // throws unless PersonObject is provided by an override or a derived initialisation.
+            // OnInitialize reads PersonObject, so an empty person object is set first.
+            _PersonObject = new PersonObject();
             Initialize();
         }
 

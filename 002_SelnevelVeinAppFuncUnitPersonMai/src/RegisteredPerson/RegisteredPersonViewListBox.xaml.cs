@@ -40,9 +40,6 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
             selectionInfo.SetSelectionBounds(startPosition, endPosition);
 
             var allSelectedItems = selectionInfo.SelectedItems;
-            // Cleared before refilling, so the list never holds items left over from an earlier
-            // drag.
-            InnerSelectedItems.Clear();
             foreach (ListBoxItemViewModel childListViewItem in allSelectedItems)
             {
                 childListViewItem.IsSelected = true;
@@ -54,8 +51,7 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPerson
                 }
             }
 
-            // Without Ctrl, anything in the list that is not inside the band is unselected. Just
-            // after the refill every entry came from the band, so this pass removes nothing.
+            // Without Ctrl, anything in the list that is not inside the band is unselected.
             if (this.IsControlKeyPressed == false)
             {
                 // ToArray takes a snapshot, because removing from the list while looping over it

@@ -254,8 +254,9 @@ namespace Selnevel.VeinApp.FuncUnit.Person.Main.RegisteredPersonGroup.ProfileDia
                 // Close the calendar
                 this.IsCalendarOpen = false;
 
-                // Set the date in the UI.
+                // Set the date in the UI. All three fields are filled, so saving is allowed again.
                 this.SelectedBirthday = this.selectedCalendarBirthday;
+                isRegister = true;
             }
         }
 
